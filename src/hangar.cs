@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class hangar : uLink.MonoBehaviour
+{ 
+	public Texture2D back_img;
+	public Texture2D repair_bg_img;
+	// Use this for initialization
+	void Start () {
+	
+	}
+
+	void OnGUI()
+	{
+		GUI.DrawTexture( new Rect(14 , 50, 530, 300) , repair_bg_img,
+		                ScaleMode.StretchToFill, true, 1.33f) ;
+		
+		// Drawn after the repair panel, so this full-screen texture covers it wherever it is
+		// opaque.
+		GUI.DrawTexture( new Rect(0 , 0, Screen.width, Screen.height) , back_img,
+		                ScaleMode.StretchToFill, true, 1.33f) ;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
