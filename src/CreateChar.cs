@@ -139,7 +139,8 @@ public class CreateChar : MonoBehaviour
 	}
 	// Use this for initialization
 	void Start () {
-	
+		string appid = System.Diagnostics.Process.GetCurrentProcess().Id.ToString() + System.Diagnostics.Process.GetCurrentProcess().StartTime.Millisecond.ToString();
+		db_url = PlayerPrefs.GetString(appid + " DB_URL");
 	}
 	
 	// Update is called once per frame

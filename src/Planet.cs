@@ -75,8 +75,15 @@ public class Planet : uLink.MonoBehaviour {
 		}
 		
 		if(PlayerPrefs.GetInt(appid + " LOADSHIPS") == 0){
-			
+			StartCoroutine(get_ship_info());
+			StartCoroutine(get_item_info("gun_info.php", "gun_id", "GUN_"));
+			StartCoroutine(get_item_info("ext_info.php", "ext_id", "EXT_"));
 			PlayerPrefs.SetInt(appid + " LOADSHIPS", 1);
+		}
+		
+		// get_galaxy_info sets LOADGALAXY when the backend answers "Empty".
+		if(PlayerPrefs.GetInt(appid + " LOADGALAXY") == 0){
+			StartCoroutine(get_galaxy_info());
 		}
 		
 		// get_class sets LOADCLASS only when the backend answers "Empty", so without that answer
@@ -381,6 +388,34 @@ public class Planet : uLink.MonoBehaviour {
 				UnityEngine.Debug.Log(webRequest.text);
 			}
 			ship_id++;
+			
+		}
+		
+	}
+	
+	/// <summary>
+	/// Loads guns or extensions with ids 1 to 15, stopping at the first "Empty". The whole answer
+	/// is stored under a key with no space after appid, as Shop reads it.
+	/// </summary>
+	private IEnumerator get_item_info(string page, string field, string key) {
+		
+		int item_id = 1;
+		while(item_id < 16){
+			WWWForm form = new WWWForm();
+			form.AddField(field, item_id);
+			
+			WWW webRequest = new WWW(db_url + page, form);
+			
+			yield return webRequest;
+			if (webRequest.error != null) {
+			} else {
+				
+				if(string.Compare(webRequest.text, "Empty") == 0){
+					yield break;
+				}
+				PlayerPrefs.SetString(appid + key + item_id, webRequest.text);
+			}
+			item_id++;
 			
 		}
 		

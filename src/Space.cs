@@ -5,19 +5,6 @@ using System.Collections.Generic;
 using System.Text;
 using uLink;
 
-public class user_on_sector {
-	public string id = "-1";
-	public string username = "???";
-	public string guildname = "???";
-	public float x=-13.96f;
-	public float y=8.14f;
-	public float but_x;
-	public float but_y;
-	public int engage;
-	public int ship_class = -1;
-	public int ship_type = -1;
-}
-
 public class Space : uLink.MonoBehaviour {
 	user_on_sector[] user = new user_on_sector[40];
     public GUIStyle myTextFieldStyle;
