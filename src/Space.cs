@@ -285,7 +285,7 @@ public class Space : uLink.MonoBehaviour {
 		if (at_planet == 1 && is_gate >0) {
 			if (GUI.RepeatButton (new Rect (s +user [15].but_x, d + user [15].but_y, 70 * w, 59 * h), new GUIContent ("", "1"))){
 				print ("Jump");
-				networkView.RPC ("ToServerMSG", uLink.RPCMode.Server, "" + client_id + ","+6+"," + PlayerPrefs.GetInt(appid.ToString()+" GATE_"+PlayerPrefs.GetInt(appid+" SECTOR")));
+				networkView.RPC ("ToServerMSG", uLink.RPCMode.Server, "" + client_id + ","+6+"," + PlayerPrefs.GetInt(appid+" SECTOR"));
 				StartCoroutine(get_sector_zone(is_gate));
 				PlayerPrefs.SetInt(appid+" SECTOR",is_gate);
 				PlayerPrefs.SetString(appid.ToString()+" SECTORUSERS",":-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1");
@@ -1303,7 +1303,7 @@ public class Space : uLink.MonoBehaviour {
 						hull_name =""+PlayerPrefs.GetInt(appid+" HULL")+"/"+ship_str[4];
 						money_name = ""+PlayerPrefs.GetInt(appid+" MONEY");
 						for (int n =0;n<39;n++){
-							if(user[n].id == temp_str[2]){
+							if(user[n].id == msg.Split(char.Parse(","))[2]){
 								user[n].engage =-1;
 							}
 						}

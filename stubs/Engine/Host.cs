@@ -60,6 +60,7 @@ namespace EngineStandIn
 		static List<Control> drawing;
 		static Vector2 mouse = new Vector2(-1, -1);
 		static string last_error;
+		static int last_error_frame;
 
 		/// <summary>Forgets everything: preferences, level, messages, screen and clock.</summary>
 		public static void reset()
@@ -330,10 +331,11 @@ namespace EngineStandIn
 		static void error(Exception e, MonoBehaviour script, string method)
 		{
 			string line = e.GetType().Name + ": " + e.Message + " (" + script.GetType().Name + "." + method + ")";
-			if (line != last_error) {
+			if (line != last_error || frame > last_error_frame + 1) {
 				log.WriteLine(line);
 			}
 			last_error = line;
+			last_error_frame = frame;
 		}
 
 		internal static void destroy(UnityEngine.Object obj, float t)
