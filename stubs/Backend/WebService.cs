@@ -7,16 +7,13 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
+using System.Threading.Tasks;
 
 namespace Backend {
 	public class WebService {
-		public Action<string> Log;
-
 		Tables tables;
 		readonly object table_lock = new object();
 		HttpListener listener;
-		Thread thread;
 
 		public static string DataFile {
 			get { return Path.Combine(AppContext.BaseDirectory, "data.txt"); }
@@ -40,9 +37,7 @@ namespace Backend {
 					continue;
 				}
 				listener = l;
-				thread = new Thread(serve);
-				thread.IsBackground = true;
-				thread.Start();
+				Task.Run(() => serve(l));
 				return p;
 			}
 		}
@@ -50,9 +45,7 @@ namespace Backend {
 		public void Stop() {
 			if (listener == null) return;
 			listener.Close();
-			thread.Join();
 			listener = null;
-			thread = null;
 		}
 
 		static int free_port() {
@@ -64,19 +57,17 @@ namespace Backend {
 		}
 
 		// one request at a time
-		void serve() {
-			HttpListener l = listener;
+		async Task serve(HttpListener l) {
 			while (true) {
 				HttpListenerContext context;
 				try {
-					context = l.GetContext();
+					context = await l.GetContextAsync();
 				} catch (Exception) {
 					return; // stopped
 				}
 				try {
 					handle(context);
-				} catch (Exception e) {
-					if (Log != null) Log("error: " + e.GetType().Name + ": " + e.Message);
+				} catch (Exception) {
 					try { context.Response.Abort(); } catch (Exception) { }
 				}
 			}
@@ -96,9 +87,6 @@ namespace Backend {
 				lock (table_lock) {
 					reply = answer(name, parse_form(body));
 				}
-			}
-			if (Log != null) {
-				Log(request.HttpMethod + " " + path + " " + body + " -> " + (reply == null ? "404" : reply.Replace("\n", "\\n")));
 			}
 			HttpListenerResponse response = context.Response;
 			byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "Not Found");
