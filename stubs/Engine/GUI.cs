@@ -5,10 +5,10 @@ using EngineStandIn;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextClipping { Overflow, Clip }
+	public enum ScaleMode { StretchToFill }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleCenter }
+	public enum FontStyle { Normal, Bold }
+	public enum TextClipping { Clip }
 	public enum KeyCode { None, Return }
 	public enum EventType { MouseDown, KeyDown, KeyUp, Repaint, Used }
 
@@ -98,11 +98,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text)
 		{
 			Host.record("label", position, text, null);
-		}
-
-		public static bool Button(Rect position, string text)
-		{
-			return clickable("button", position, new GUIContent(text, string.Empty));
 		}
 
 		public static bool Button(Rect position, string text, GUIStyle style)

@@ -182,11 +182,6 @@ namespace UnityEngine
 			get { return new Vector2(0, 0); }
 		}
 
-		public static implicit operator Vector2(Vector3 v)
-		{
-			return new Vector2(v.x, v.y);
-		}
-
 		public override string ToString()
 		{
 			return "(" + Host.num(x) + "," + Host.num(y) + ")";
@@ -289,7 +284,7 @@ namespace UnityEngine
 	}
 
 	public enum RuntimePlatform { WindowsEditor, WindowsPlayer, Android }
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	/// <summary>
 	/// Typed in-memory store: an int, a float and a string under the same key are kept apart, and a
@@ -409,7 +404,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchScreenKeyboardType { Default, NumberPad }
+	public enum TouchScreenKeyboardType { NumberPad }
 
 	public class TouchScreenKeyboard
 	{

@@ -5,7 +5,7 @@ using EngineStandIn;
 
 namespace uLink
 {
-	public enum RPCMode { Server, Others, All }
+	public enum RPCMode { Server }
 
 	public class NetworkView
 	{
