@@ -248,7 +248,7 @@ namespace EngineStandIn
 					Task.WaitAny(waiting.ToArray(), 10000);
 				}
 				run_frame();
-				if (routines.Count == 0 && next_level < 0) {
+				if (routines.Count == 0) {
 					return;
 				}
 			}
