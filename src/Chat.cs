@@ -106,10 +106,11 @@ public class Chat : uLink.MonoBehaviour {
 			GUI.Label(new Rect( 464 * w, 339 * h, 290, 20), text);
 		}
 		
-		// The latch sends once per Return press and is rearmed by any key release. Format
-		// "client_id,17,sector,text", so commas in the text become extra fields.
+		// The latch sends once per Return press and is rearmed by any key release; only text typed in
+		// the open public chat is sent. Format "client_id,17,sector,text", so commas in the text
+		// become extra fields.
 		if(e.keyCode == KeyCode.Return){
-			if(press){
+			if(press && public_chat && string.Empty + pub != string.Empty){
 			
 				print("press");
 				
@@ -132,7 +133,7 @@ public class Chat : uLink.MonoBehaviour {
 	
 	[RPC] private void SectorChatMSG(string msg){
 		
-		string[] temp_str = msg.Split(","[0]);
+		string[] temp_str = msg.Split(","[0], 3);
 		
 		print(msg);
 		
@@ -152,7 +153,7 @@ public class Chat : uLink.MonoBehaviour {
 			
 			case 5:
 			
-				// Only the third field is shown, so chat text after a further comma is dropped.
+				// The third field is the rest of the message, commas included.
 				print(temp_str[2]);
 			
 				text = temp_str[2];

@@ -41,7 +41,7 @@ public class CreateChar : MonoBehaviour
 		
 			login_name = GUI.TextField(new Rect(377*width,206*height,143*width,20*height),string.Empty+login_name,20,myTextFieldStyle);
 			nick_name = GUI.TextField(new Rect(377*width,232*height,143*width,20*height),string.Empty+nick_name,20,myTextFieldStyle);
-			user_email = GUI.TextField(new Rect(377*width,258*height,143*width,20*height),string.Empty+user_email,20,myTextFieldStyle);
+			user_email = GUI.TextField(new Rect(377*width,258*height,143*width,20*height),string.Empty+user_email,254,myTextFieldStyle);
 			
 			GUI.Label(new Rect(260*width,325*height,800,50),intro_msg);
 			
@@ -120,6 +120,7 @@ public class CreateChar : MonoBehaviour
 		
 		if(webRequest.error!=null){
 			Debug.Log(webRequest.error);
+			intro_msg = webRequest.error;
 		}else{
 			Debug.Log(webRequest.text);
 			

@@ -64,8 +64,8 @@ public class Planet : uLink.MonoBehaviour {
 		// this texture every call.
 		myGUITexture = Resources.Load("Planets/planet" + last_planet, typeof(Texture2D)) as Texture2D;
 		
-		// The flag is set as soon as the six requests (slots 1 to 6) start, not when they finish,
-		// so a failed slot is not fetched again.
+		// The flag is set as soon as the six requests (slots 1 to 6) start; a failed slot clears it,
+		// so the next visit asks again.
 		if(PlayerPrefs.GetInt(appid + " LOADHANGER") == 0){
 			for(int i = 1; i < 7; i++){
 				StartCoroutine(get_user_ship_id_info(PlayerPrefs.GetString(appid + " USERNAME"),i));
@@ -106,8 +106,6 @@ public class Planet : uLink.MonoBehaviour {
 			
 			
 			
-			PlayerPrefs.SetInt(appid + " LOADUSER", 1);
-			
 			UnityEngine.Debug.Log("User Initialized.");
 			
 			StartCoroutine(get_planet_sector(PlayerPrefs.GetInt(appid + " LASTPLANET")));
@@ -122,14 +120,17 @@ public class Planet : uLink.MonoBehaviour {
 		}
 		
 
-		// This reads the SECTOR stored before this Start, because get_planet_sector only writes it
-		// after its response arrives. Format: "client_id,14,sector".
-		networkView.RPC("ToServerMSG", uLink.RPCMode.Server, string.Empty + client_id + ",14," + PlayerPrefs.GetInt(appid + " SECTOR"));
+		// Format: "client_id,14,sector". Until get_planet_sector has answered (LOADUSER), the sector
+		// is not known, and get_planet_sector sends this once it is.
+		if(PlayerPrefs.GetInt(appid + " LOADUSER") == 1){
+			networkView.RPC("ToServerMSG", uLink.RPCMode.Server, string.Empty + client_id + ",14," + PlayerPrefs.GetInt(appid + " SECTOR"));
+		}
 		
 		string slot = PlayerPrefs.GetString(appid + " SLOT_" + PlayerPrefs.GetInt(appid + " SHIPSELECT"));
-		// Only the first character of the selected slot's text is kept. Launch is shown only when
-		// it is a digit above 0.
-		tmp_pl_str = slot.Length > 0 ? slot[0].ToString() : string.Empty;
+		// Only the first character of the selected slot's text is kept, and only when it is a digit.
+		// Launch is shown only when it is above 0. get_user_ship_id_info sets it again when the
+		// selected slot answers.
+		tmp_pl_str = slot.Length > 0 && char.IsDigit(slot[0]) ? slot[0].ToString() : string.Empty;
 		
 		
 		
@@ -164,8 +165,7 @@ public class Planet : uLink.MonoBehaviour {
 		GUI.skin.button.fontSize = (int)(wid * hgt * 12);
 		GUI.skin.button.fontStyle = FontStyle.Bold;
 		
-		// The Compare check keeps int.Parse off an empty slot. The slot text must start with a
-		// digit or this throws.
+		// The Compare check keeps int.Parse off an empty slot; tmp_pl_str is empty or one digit.
 		if(string.Compare(tmp_pl_str, string.Empty) != 0 && int.Parse(tmp_pl_str) > 0){
 			planet_button++;	
 			if(GUI.Button(new Rect((528) * wid, (45 + planet_button) * hgt, 186, 28), new GUIContent("Launch", string.Empty + 0), myButtonStyle)){
@@ -259,7 +259,8 @@ public class Planet : uLink.MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The raw response is stored under SLOT_&lt;id&gt;. On error the previous value stays.
+	/// The raw response is stored under SLOT_&lt;id&gt;. On error the previous value stays and
+	/// LOADHANGER is cleared, so the next visit asks again.
 	/// </summary>
 	private IEnumerator get_user_ship_id_info(string name, int id) {
         WWWForm form = new WWWForm();
@@ -271,13 +272,18 @@ public class Planet : uLink.MonoBehaviour {
 
         yield return webRequest;
         if (webRequest.error != null) {
+			PlayerPrefs.SetInt(appid + " LOADHANGER", 0);
         } else {
 			PlayerPrefs.SetString(appid + " SLOT_" + id, webRequest.text);
+			if(id == PlayerPrefs.GetInt(appid + " SHIPSELECT")){
+				tmp_pl_str = webRequest.text.Length > 0 && char.IsDigit(webRequest.text[0]) ? webRequest.text[0].ToString() : string.Empty;
+			}
 		}
     }
 	
 	/// <summary>
-	/// The response must be a bare integer. Otherwise int.Parse throws and SECTOR is not written.
+	/// The response must be a bare integer. Otherwise int.Parse throws and neither SECTOR nor
+	/// LOADUSER is written, so the next visit asks again.
 	/// </summary>
 	private IEnumerator get_planet_sector(int id) {
         WWWForm form = new WWWForm();
@@ -291,8 +297,10 @@ public class Planet : uLink.MonoBehaviour {
         } else {
 			
 			PlayerPrefs.SetInt(appid + " SECTOR", int.Parse(webRequest.text));
+			PlayerPrefs.SetInt(appid + " LOADUSER", 1);
 			
 			UnityEngine.Debug.Log("Sector: " + PlayerPrefs.GetInt(appid + " SECTOR"));
+			networkView.RPC("ToServerMSG", uLink.RPCMode.Server, string.Empty + client_id + ",14," + PlayerPrefs.GetInt(appid + " SECTOR"));
 			
 		}
     }

@@ -95,7 +95,7 @@ public class ShipYard : MonoBehaviour {
 				if(kord == false){
 					GUI.Label (new Rect (89*hh, 82+64*(i-1)*ii, 800, 50), "Buy new ship");
 					kord = true;
-					if(GUI.Button(new Rect(25*hh,(61+64*(i-1))*ii,316,63), new GUIContent("", "" + 0))){
+					if(GUI.Button(new Rect(25*hh, 61+64*(i-1)*ii, 316*hh, 63*ii), new GUIContent("", "" + 0))){
 						Application.LoadLevel(8);
 						PlayerPrefs.SetInt(appid + " TAB", 1);
 					}

@@ -73,6 +73,7 @@ public class Shop : MonoBehaviour
 		// found.
 		appid = System.Diagnostics.Process.GetCurrentProcess().Id.ToString() + System.Diagnostics.Process.GetCurrentProcess().StartTime.Millisecond.ToString();
 		shop_tab = PlayerPrefs.GetInt(appid+" TAB");
+		comboline_tex = MakeTex(2,2, new Color(0.03529f,0.04705f,0.03529f));
 		// items1 through items4 must each have at least one entry or Start throws.
 		slectedItem1 = items1[0];
 		slectedItem2 = items2[0];
@@ -114,7 +115,6 @@ public class Shop : MonoBehaviour
 		float width;
 		float height;
 		Event e = Event.current;
-		comboline_tex = MakeTex(2,2, new Color(0.03529f,0.04705f,0.03529f));
 		// The layout is authored for a 740x430 reference. On a 1480x860 screen both factors are 2,
 		// so an x of 25 lands at 50 pixels.
 		width = Screen.width/740.0f;
@@ -135,51 +135,51 @@ public class Shop : MonoBehaviour
 				GUI.color = Color.green;
 				GUI.Label (new Rect(35*width,28*height,800,50), "shipclass :                                       shiptype :");
 				GUI.skin.label.alignment = TextAnchor.UpperRight;
-				GUI.Label (new Rect(26*width,59+0*height,140,24), "Your Money");
-				GUI.Label (new Rect(26*width,59+22*height,140,24), "Current Experience");
+				GUI.Label (new Rect(26*width,(59+0)*height,140,24), "Your Money");
+				GUI.Label (new Rect(26*width,(59+22)*height,140,24), "Current Experience");
 				GUI.color = Color.white;
 				GUI.skin.label.alignment = TextAnchor.UpperCenter;
 				GUI.skin.label.fontStyle = FontStyle.Bold;
-				GUI.Label (new Rect(170*width,59+44*height,140,24), "Selected Ship");
+				GUI.Label (new Rect(170*width,(59+44)*height,140,24), "Selected Ship");
 				GUI.skin.label.fontStyle = FontStyle.Normal;
 				GUI.skin.label.alignment = TextAnchor.UpperRight;
 				GUI.color = Color.green;
-				GUI.Label (new Rect(26*width,59+66*height,140,24), "Shipname");
-				GUI.Label (new Rect(26*width,59+88*height,140,24), "Cost");
-				GUI.Label (new Rect(26*width,59+110*height,140,24), "Needed Experience");
-				GUI.Label (new Rect(26*width,59+132*height,140,24), "Base Hull");
-				GUI.Label (new Rect(26*width,59+154*height,140,24), "Base Shields");
-				GUI.Label (new Rect(26*width,59+176*height,140,24), "Jump Range");
-				GUI.Label (new Rect(26*width,59+198*height,140,24), "Base Jump Reload Speed");
-				GUI.Label (new Rect(26*width,59+220*height,140,24), "Base Evasion");
-				GUI.Label (new Rect(26*width,59+242*height,140,24), "Base Cargo");
-				GUI.Label (new Rect(26*width,59+264*height,140,24), "Maximal Gunports");
-				GUI.Label (new Rect(26*width,59+286*height,140,24), "Maximal Extensionports");
+				GUI.Label (new Rect(26*width,(59+66)*height,140,24), "Shipname");
+				GUI.Label (new Rect(26*width,(59+88)*height,140,24), "Cost");
+				GUI.Label (new Rect(26*width,(59+110)*height,140,24), "Needed Experience");
+				GUI.Label (new Rect(26*width,(59+132)*height,140,24), "Base Hull");
+				GUI.Label (new Rect(26*width,(59+154)*height,140,24), "Base Shields");
+				GUI.Label (new Rect(26*width,(59+176)*height,140,24), "Jump Range");
+				GUI.Label (new Rect(26*width,(59+198)*height,140,24), "Base Jump Reload Speed");
+				GUI.Label (new Rect(26*width,(59+220)*height,140,24), "Base Evasion");
+				GUI.Label (new Rect(26*width,(59+242)*height,140,24), "Base Cargo");
+				GUI.Label (new Rect(26*width,(59+264)*height,140,24), "Maximal Gunports");
+				GUI.Label (new Rect(26*width,(59+286)*height,140,24), "Maximal Extensionports");
 				
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				GUI.color = Color.white;
 				GUI.skin.label.alignment = TextAnchor.UpperCenter;
 				// The "#,###" format groups thousands using the current culture, so 1234567 shows
 				// as "1,234,567". A value of 0 formats as an empty string.
-				GUI.Label (new Rect(170*width,59+0*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
-				GUI.Label (new Rect(170*width,59+22*height,140,24),""+PlayerPrefs.GetInt(appid + " EXP"));
-				GUI.Label (new Rect(170*width,59+66*height,140,24),items1[sc]+" "+items2[st]);
+				GUI.Label (new Rect(170*width,(59+0)*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
+				GUI.Label (new Rect(170*width,(59+22)*height,140,24),""+PlayerPrefs.GetInt(appid + " EXP"));
+				GUI.Label (new Rect(170*width,(59+66)*height,140,24),items1[sc]+" "+items2[st]);
 				// Int32.Parse throws if the stored record is missing or has no numeric field 2.
 				// That would stop this tab from drawing.
-				GUI.Label (new Rect(170*width,59+88*height,140,24), string.Format("{0:#,###}", (Int32.Parse(ship_str [2]))));
-				GUI.Label (new Rect(170*width,59+110*height,140,24), ship_str[3]);
-				GUI.Label (new Rect(170*width,59+132*height,140,24), ship_str[4]);
-				GUI.Label (new Rect(170*width,59+154*height,140,24), ship_str[5]);
-				GUI.Label (new Rect(170*width,59+176*height,140,24), ship_str[6]);
+				GUI.Label (new Rect(170*width,(59+88)*height,140,24), string.Format("{0:#,###}", (Int32.Parse(ship_str [2]))));
+				GUI.Label (new Rect(170*width,(59+110)*height,140,24), ship_str[3]);
+				GUI.Label (new Rect(170*width,(59+132)*height,140,24), ship_str[4]);
+				GUI.Label (new Rect(170*width,(59+154)*height,140,24), ship_str[5]);
+				GUI.Label (new Rect(170*width,(59+176)*height,140,24), ship_str[6]);
 				// Reload speed is stored as two fields and shown as a range. For example, "3" and
 				// "5" show as "3-5".
-				GUI.Label (new Rect(170*width,59+198*height,140,24), ship_str[7]+"-"+ship_str[8]);
-				GUI.Label (new Rect(170*width,59+220*height,140,24), ship_str[9]);
+				GUI.Label (new Rect(170*width,(59+198)*height,140,24), ship_str[7]+"-"+ship_str[8]);
+				GUI.Label (new Rect(170*width,(59+220)*height,140,24), ship_str[9]);
 				// Cargo is field 12 and the port counts are fields 10 and 11, so the displayed row
 				// order differs from the field order.
-				GUI.Label (new Rect(170*width,59+242*height,140,24), ship_str[12]);
-				GUI.Label (new Rect(170*width,59+264*height,140,24), ship_str[10]);
-				GUI.Label (new Rect(170*width,59+286*height,140,24), ship_str[11]);
+				GUI.Label (new Rect(170*width,(59+242)*height,140,24), ship_str[12]);
+				GUI.Label (new Rect(170*width,(59+264)*height,140,24), ship_str[10]);
+				GUI.Label (new Rect(170*width,(59+286)*height,140,24), ship_str[11]);
 				
 				GUI.skin.label.fontStyle = FontStyle.Normal;
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
@@ -243,8 +243,8 @@ public class Shop : MonoBehaviour
 				editing1 = false;
 				
 			}
-			GUI.DrawTexture(new Rect(95+70*width,30+1*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
-			GUI.DrawTexture(new Rect(95+240*width,30+1*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
+			GUI.DrawTexture(new Rect((95+70)*width,(30+1)*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
+			GUI.DrawTexture(new Rect((95+240)*width,(30+1)*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
 		}
 		
 		if(shop_tab == 2)
@@ -264,54 +264,54 @@ public class Shop : MonoBehaviour
 				GUI.color = Color.green;
 				GUI.Label (new Rect(60*width,28*height,800,50), "item :");
 				GUI.skin.label.alignment = TextAnchor.UpperRight;
-				GUI.Label (new Rect(26*width,59+0*height,140,24), "Your Money");
-				GUI.Label (new Rect(26*width,59+22*height,140,24), "Current Experience");
+				GUI.Label (new Rect(26*width,(59+0)*height,140,24), "Your Money");
+				GUI.Label (new Rect(26*width,(59+22)*height,140,24), "Current Experience");
 				GUI.color = Color.white;
 				GUI.skin.label.alignment = TextAnchor.UpperCenter;
 				GUI.skin.label.fontStyle = FontStyle.Bold;
-				GUI.Label (new Rect(170*width,59+44*height,140,24), "Selected Ship");
-				GUI.Label (new Rect(310*width,59+44*height,140,24), "Current Ship");
+				GUI.Label (new Rect(170*width,(59+44)*height,140,24), "Selected Ship");
+				GUI.Label (new Rect(310*width,(59+44)*height,140,24), "Current Ship");
 				GUI.skin.label.fontStyle = FontStyle.Normal;
 				GUI.skin.label.alignment = TextAnchor.UpperRight;
 				GUI.color = Color.green;
-				GUI.Label (new Rect(26*width,59+66*height,140,24), "Shipname");
-				GUI.Label (new Rect(26*width,59+88*height,140,24), "Cost");
-				GUI.Label (new Rect(26*width,59+110*height,140,24), "Needed Experience");
-				GUI.Label (new Rect(26*width,59+132*height,140,24), "Base Hull");
-				GUI.Label (new Rect(26*width,59+154*height,140,24), "Base Shields");
-				GUI.Label (new Rect(26*width,59+176*height,140,24), "Jump Range");
-				GUI.Label (new Rect(26*width,59+198*height,140,24), "Base Jump Reload Speed");
-				GUI.Label (new Rect(26*width,59+220*height,140,24), "Base Evasion");
-				GUI.Label (new Rect(26*width,59+242*height,140,24), "Base Cargo");
-				GUI.Label (new Rect(26*width,59+264*height,140,24), "Maximal Gunports");
-				GUI.Label (new Rect(26*width,59+286*height,140,24), "Maximal Extensionports");
+				GUI.Label (new Rect(26*width,(59+66)*height,140,24), "Shipname");
+				GUI.Label (new Rect(26*width,(59+88)*height,140,24), "Cost");
+				GUI.Label (new Rect(26*width,(59+110)*height,140,24), "Needed Experience");
+				GUI.Label (new Rect(26*width,(59+132)*height,140,24), "Base Hull");
+				GUI.Label (new Rect(26*width,(59+154)*height,140,24), "Base Shields");
+				GUI.Label (new Rect(26*width,(59+176)*height,140,24), "Jump Range");
+				GUI.Label (new Rect(26*width,(59+198)*height,140,24), "Base Jump Reload Speed");
+				GUI.Label (new Rect(26*width,(59+220)*height,140,24), "Base Evasion");
+				GUI.Label (new Rect(26*width,(59+242)*height,140,24), "Base Cargo");
+				GUI.Label (new Rect(26*width,(59+264)*height,140,24), "Maximal Gunports");
+				GUI.Label (new Rect(26*width,(59+286)*height,140,24), "Maximal Extensionports");
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				GUI.color = Color.white;
 				GUI.skin.label.alignment = TextAnchor.UpperCenter;
-				GUI.Label (new Rect(170*width,59+0*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
-				GUI.Label (new Rect(170*width,59+22*height,140,24), ""+PlayerPrefs.GetInt(appid + " EXP"));
-				GUI.Label (new Rect(170*width,59+66*height,140,24), items1[sc]+" "+items2[st]);
-				GUI.Label (new Rect(170*width,59+88*height,140,24), string.Format("{0:#,###}", (Int32.Parse(ship_sel_str [2]))));
-				GUI.Label (new Rect(170*width,59+110*height,140,24), ship_sel_str[3]);
-				GUI.Label (new Rect(170*width,59+132*height,140,24), ship_sel_str[4]);
-				GUI.Label (new Rect(170*width,59+154*height,140,24), ship_sel_str[5]);
-				GUI.Label (new Rect(170*width,59+176*height,140,24), ship_sel_str[6]);
-				GUI.Label (new Rect(170*width,59+198*height,140,24), ship_sel_str[7]+"-"+ship_sel_str[8]);
-				GUI.Label (new Rect(170*width,59+220*height,140,24), ship_sel_str[9]);
-				GUI.Label (new Rect(170*width,59+242*height,140,24), ship_sel_str[12]);
-				GUI.Label (new Rect(170*width,59+264*height,140,24), ship_sel_str[10]);
-				GUI.Label (new Rect(170*width,59+286*height,140,24), ship_sel_str[11]);
-				GUI.Label (new Rect(310*width,59+66*height,140,24), items1[sc]+" "+items2[st]);
-				GUI.Label (new Rect(310*width,59+88*height,140,24), string.Format("{0:#,###}", (Int32.Parse(ship_sel_str [2]))));
-				GUI.Label (new Rect(310*width,59+110*height,140,24), ship_sel_str[3]);
-				GUI.Label (new Rect(310*width,59+132*height,140,24), ship_sel_str[4]);
-				GUI.Label (new Rect(310*width,59+154*height,140,24), ship_sel_str[5]);
-				GUI.Label (new Rect(310*width,59+176*height,140,24), ship_sel_str[6]);
-				GUI.Label (new Rect(310*width,59+198*height,140,24), ship_sel_str[7]+"-"+ship_sel_str[8]);
-				GUI.Label (new Rect(310*width,59+220*height,140,24), ship_sel_str[9]);
-				GUI.Label (new Rect(310*width,59+242*height,140,24), ship_sel_str[12]);
-				GUI.Label (new Rect(310*width,59+264*height,140,24), ship_sel_str[10]);
-				GUI.Label (new Rect(310*width,59+286*height,140,24), ship_sel_str[11]);
+				GUI.Label (new Rect(170*width,(59+0)*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
+				GUI.Label (new Rect(170*width,(59+22)*height,140,24), ""+PlayerPrefs.GetInt(appid + " EXP"));
+				GUI.Label (new Rect(170*width,(59+66)*height,140,24), items1[sc]+" "+items2[st]);
+				GUI.Label (new Rect(170*width,(59+88)*height,140,24), string.Format("{0:#,###}", (Int32.Parse(ship_sel_str [2]))));
+				GUI.Label (new Rect(170*width,(59+110)*height,140,24), ship_sel_str[3]);
+				GUI.Label (new Rect(170*width,(59+132)*height,140,24), ship_sel_str[4]);
+				GUI.Label (new Rect(170*width,(59+154)*height,140,24), ship_sel_str[5]);
+				GUI.Label (new Rect(170*width,(59+176)*height,140,24), ship_sel_str[6]);
+				GUI.Label (new Rect(170*width,(59+198)*height,140,24), ship_sel_str[7]+"-"+ship_sel_str[8]);
+				GUI.Label (new Rect(170*width,(59+220)*height,140,24), ship_sel_str[9]);
+				GUI.Label (new Rect(170*width,(59+242)*height,140,24), ship_sel_str[12]);
+				GUI.Label (new Rect(170*width,(59+264)*height,140,24), ship_sel_str[10]);
+				GUI.Label (new Rect(170*width,(59+286)*height,140,24), ship_sel_str[11]);
+				GUI.Label (new Rect(310*width,(59+66)*height,140,24), items1[sc]+" "+items2[st]);
+				GUI.Label (new Rect(310*width,(59+88)*height,140,24), string.Format("{0:#,###}", (Int32.Parse(ship_sel_str [2]))));
+				GUI.Label (new Rect(310*width,(59+110)*height,140,24), ship_sel_str[3]);
+				GUI.Label (new Rect(310*width,(59+132)*height,140,24), ship_sel_str[4]);
+				GUI.Label (new Rect(310*width,(59+154)*height,140,24), ship_sel_str[5]);
+				GUI.Label (new Rect(310*width,(59+176)*height,140,24), ship_sel_str[6]);
+				GUI.Label (new Rect(310*width,(59+198)*height,140,24), ship_sel_str[7]+"-"+ship_sel_str[8]);
+				GUI.Label (new Rect(310*width,(59+220)*height,140,24), ship_sel_str[9]);
+				GUI.Label (new Rect(310*width,(59+242)*height,140,24), ship_sel_str[12]);
+				GUI.Label (new Rect(310*width,(59+264)*height,140,24), ship_sel_str[10]);
+				GUI.Label (new Rect(310*width,(59+286)*height,140,24), ship_sel_str[11]);
 				GUI.skin.label.fontStyle = FontStyle.Normal;
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				if(GUI.Button (new Rect (528*width, 34*height,186*width,28*height), new GUIContent("Sell selected ship", ""+0), myButtonStyle)){
@@ -336,28 +336,28 @@ public class Shop : MonoBehaviour
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				GUI.Label (new Rect(60*width,28*height,800,50), "item :                                    guns :");
 				GUI.skin.label.alignment = TextAnchor.UpperRight;
-				GUI.Label (new Rect(26*width,59+0*height,140,24), "Your Money");
-				GUI.Label (new Rect(26*width,59+22*height,140,24), "Current Free Ports");
-				GUI.Label (new Rect(26*width,59+44*height,140,24), "Current Experience");
-				GUI.Label (new Rect(26*width,59+88*height,140,24), "Name");
-				GUI.Label (new Rect(26*width,59+110*height,140,24), "Needed Experience");
-				GUI.Label (new Rect(26*width,59+132*height,140,24), "Cost");
-				GUI.Label (new Rect(26*width,59+154*height,140,24), "Accuracy");
-				GUI.Label (new Rect(26*width,59+176*height,140,24), "Firerate");
-				GUI.Label (new Rect(26*width,59+198*height,140,24), "Damage");
-				GUI.Label (new Rect(26*width,59+220*height,140,24), "Your current ammount of");
+				GUI.Label (new Rect(26*width,(59+0)*height,140,24), "Your Money");
+				GUI.Label (new Rect(26*width,(59+22)*height,140,24), "Current Free Ports");
+				GUI.Label (new Rect(26*width,(59+44)*height,140,24), "Current Experience");
+				GUI.Label (new Rect(26*width,(59+88)*height,140,24), "Name");
+				GUI.Label (new Rect(26*width,(59+110)*height,140,24), "Needed Experience");
+				GUI.Label (new Rect(26*width,(59+132)*height,140,24), "Cost");
+				GUI.Label (new Rect(26*width,(59+154)*height,140,24), "Accuracy");
+				GUI.Label (new Rect(26*width,(59+176)*height,140,24), "Firerate");
+				GUI.Label (new Rect(26*width,(59+198)*height,140,24), "Damage");
+				GUI.Label (new Rect(26*width,(59+220)*height,140,24), "Your current ammount of");
 				GUI.color = Color.white;
 				GUI.skin.label.alignment = TextAnchor.UpperCenter;
-				GUI.Label (new Rect(170*width,59+0*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
-				GUI.Label (new Rect(170*width,59+22*height,140,24), "0");
-				GUI.Label (new Rect(170*width,59+44*height,140,24), ""+PlayerPrefs.GetInt(appid + " EXP"));
-				GUI.Label (new Rect(170*width,59+88*height,140,24), gun_str[st][1]);
-				GUI.Label (new Rect(170*width,59+110*height,140,24), gun_str[st][6]);
-				GUI.Label (new Rect(170*width,59+132*height,140,24), gun_str[st][2]);
-				GUI.Label (new Rect(170*width,59+154*height,140,24), gun_str[st][3]);
-				GUI.Label (new Rect(170*width,59+176*height,140,24), gun_str[st][4]);
-				GUI.Label (new Rect(170*width,59+198*height,140,24), gun_str[st][5]);
-				GUI.Label (new Rect(170*width,59+220*height,140,24), "0");
+				GUI.Label (new Rect(170*width,(59+0)*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
+				GUI.Label (new Rect(170*width,(59+22)*height,140,24), "0");
+				GUI.Label (new Rect(170*width,(59+44)*height,140,24), ""+PlayerPrefs.GetInt(appid + " EXP"));
+				GUI.Label (new Rect(170*width,(59+88)*height,140,24), gun_str[st][1]);
+				GUI.Label (new Rect(170*width,(59+110)*height,140,24), gun_str[st][6]);
+				GUI.Label (new Rect(170*width,(59+132)*height,140,24), gun_str[st][2]);
+				GUI.Label (new Rect(170*width,(59+154)*height,140,24), gun_str[st][3]);
+				GUI.Label (new Rect(170*width,(59+176)*height,140,24), gun_str[st][4]);
+				GUI.Label (new Rect(170*width,(59+198)*height,140,24), gun_str[st][5]);
+				GUI.Label (new Rect(170*width,(59+220)*height,140,24), "0");
 				if(GUI.Button (new Rect (528*width, 34*height,186*width,28*height), new GUIContent("Buy selected gun", ""+0), myButtonStyle)){
 					Application.LoadLevel(5);
 				}
@@ -405,23 +405,23 @@ public class Shop : MonoBehaviour
 				GUI.skin.label.alignment = TextAnchor.UpperLeft;
 				GUI.Label (new Rect(60*width,28*height,800,50), "item :                                    extensions :");
 				GUI.skin.label.alignment = TextAnchor.UpperRight;
-				GUI.Label (new Rect(26*width,59+0*height,140,24), "Your Money");
-				GUI.Label (new Rect(26*width,59+22*height,140,24), "Current Free Ports");
-				GUI.Label (new Rect(26*width,59+44*height,140,24), "Current Experience");
-				GUI.Label (new Rect(26*width,59+88*height,140,24), "Name");
-				GUI.Label (new Rect(26*width,59+110*height,140,24), "Needed Experience");
-				GUI.Label (new Rect(26*width,59+132*height,140,24), "Cost");
-				GUI.Label (new Rect(26*width,59+154*height,140,24), "Type Of Extension");
-				GUI.Label (new Rect(26*width,59+176*height,140,24), "Your current ammount of");
+				GUI.Label (new Rect(26*width,(59+0)*height,140,24), "Your Money");
+				GUI.Label (new Rect(26*width,(59+22)*height,140,24), "Current Free Ports");
+				GUI.Label (new Rect(26*width,(59+44)*height,140,24), "Current Experience");
+				GUI.Label (new Rect(26*width,(59+88)*height,140,24), "Name");
+				GUI.Label (new Rect(26*width,(59+110)*height,140,24), "Needed Experience");
+				GUI.Label (new Rect(26*width,(59+132)*height,140,24), "Cost");
+				GUI.Label (new Rect(26*width,(59+154)*height,140,24), "Type Of Extension");
+				GUI.Label (new Rect(26*width,(59+176)*height,140,24), "Your current ammount of");
 				GUI.color = Color.white;
 				GUI.skin.label.alignment = TextAnchor.UpperCenter;
-				GUI.Label (new Rect(170*width,59+0*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
-				GUI.Label (new Rect(170*width,59+22*height,140,24), "0");
-				GUI.Label (new Rect(170*width,59+44*height,140,24), ""+PlayerPrefs.GetInt(appid + " EXP"));
-				GUI.Label (new Rect(170*width,59+88*height,140,24), extension_str[st][1]);
-				GUI.Label (new Rect(170*width,59+110*height,140,24), extension_str[st][3]);
-				GUI.Label (new Rect(170*width,59+132*height,140,24), extension_str[st][2]);
-				GUI.Label (new Rect(170*width,59+176*height,140,24), "0");
+				GUI.Label (new Rect(170*width,(59+0)*height,140,24), string.Format("{0:#,###}", PlayerPrefs.GetInt(appid + " MONEY")));
+				GUI.Label (new Rect(170*width,(59+22)*height,140,24), "0");
+				GUI.Label (new Rect(170*width,(59+44)*height,140,24), ""+PlayerPrefs.GetInt(appid + " EXP"));
+				GUI.Label (new Rect(170*width,(59+88)*height,140,24), extension_str[st][1]);
+				GUI.Label (new Rect(170*width,(59+110)*height,140,24), extension_str[st][3]);
+				GUI.Label (new Rect(170*width,(59+132)*height,140,24), extension_str[st][2]);
+				GUI.Label (new Rect(170*width,(59+176)*height,140,24), "0");
 				if(GUI.Button (new Rect (528*width, 34*height,186*width,28*height), new GUIContent("Buy selected extension", ""+0), myButtonStyle)){
 					Application.LoadLevel(5);
 				}
@@ -481,8 +481,9 @@ public class Shop : MonoBehaviour
 						if(combo1 == 1)
 						{
 							// st now means a gun index instead of a ship type. This selects the
-							// first gun to match sprite_gun(1).
+							// first gun to match sprite_gun(1), and the header names it.
 							st = 1;
+							slectedItem4 = items4[0];
 							StartCoroutine(sprite_gun(1));
 						}
 						if(combo1 == 2)
@@ -490,6 +491,7 @@ public class Shop : MonoBehaviour
 							// This selects the first extension: st 1 reads EXT_1, and its preview
 							// folder is 0.
 							st = 1;
+							slectedItem5 = items5[1];
 							StartCoroutine(sprite_ext(0));
 						}
 						first_combo_ship_edit = false;
@@ -499,14 +501,14 @@ public class Shop : MonoBehaviour
 				if (GUI.Button (new Rect (95*width,30*height,88*width,17*height), slectedItem3, myComboStyle)) {
 					first_combo_ship_edit = false;
 				}
-				GUI.DrawTexture(new Rect(95+70*width,30+1*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
+				GUI.DrawTexture(new Rect((95+70)*width,(30+1)*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
 			}
 			if (GUI.Button (new Rect (95*width,30*height,88*width,17*height), slectedItem3, myComboStyle)) {
 				// Opening the item list also closes the gun list so the two lists do not overlap.
 				first_combo_ship_edit = true;		
 				editing4 = false;		
 			}
-			GUI.DrawTexture(new Rect(95+70*width,30+1*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
+			GUI.DrawTexture(new Rect((95+70)*width,(30+1)*height ,17*width ,15*height), combo_arrow,ScaleMode.StretchToFill, true,1.33f);
 		}
 		
 		// Input.GetMouseButtonDown stays true for every OnGUI event of the click frame, so the

@@ -81,12 +81,12 @@ public class Store : uLink.MonoBehaviour {
 		sell4=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS4");
 	    sell5=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS5");
 	    sell6=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS6");
-		quantity1=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS1");
-		quantity2=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS2");
-		quantity3=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS3");
-		quantity4=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS4");
-		quantity5=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS5");
-		quantity6=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS6");
+		quantity1=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS1", "0");
+		quantity2=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS2", "0");
+		quantity3=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS3", "0");
+		quantity4=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS4", "0");
+		quantity5=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS5", "0");
+		quantity6=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS6", "0");
 	}
 	
 	void OnGUI () {
@@ -127,8 +127,8 @@ public class Store : uLink.MonoBehaviour {
 		GUI.Label(new Rect(244*wc,242*hc,37,20),sell3);
 		GUI.Label(new Rect(244*wc,278*hc,37,20),sell6);
 		
-		// The quantity strings must hold integers, or int.Parse throws. The "#,###" format prints
-		// zero as an empty string.
+		// The quantity strings must hold integers, or int.Parse throws; Start reads them as 0 until
+		// the sector's market has been heard. The "#,###" format prints zero as an empty string.
 		GUI.Label(new Rect(147*wc,98*hc,56,25),string.Format("{0:#,###}",int.Parse(quantity1)));
 		GUI.Label(new Rect(147*wc,134*hc,56,20),string.Format("{0:#,###}",int.Parse(quantity4)));
 		GUI.Label(new Rect(147*wc,170*hc,56,20),string.Format("{0:#,###}",int.Parse(quantity2)));

@@ -11,12 +11,11 @@ public class hangar : uLink.MonoBehaviour
 
 	void OnGUI()
 	{
-		GUI.DrawTexture( new Rect(14 , 50, 530, 300) , repair_bg_img,
+		// The full-screen background is drawn first, so the repair panel shows over it.
+		GUI.DrawTexture( new Rect(0 , 0, Screen.width, Screen.height) , back_img,
 		                ScaleMode.StretchToFill, true, 1.33f) ;
 		
-		// Drawn after the repair panel, so this full-screen texture covers it wherever it is
-		// opaque.
-		GUI.DrawTexture( new Rect(0 , 0, Screen.width, Screen.height) , back_img,
+		GUI.DrawTexture( new Rect(14 , 50, 530, 300) , repair_bg_img,
 		                ScaleMode.StretchToFill, true, 1.33f) ;
 	}
 	

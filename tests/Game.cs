@@ -64,6 +64,8 @@ public class Game : IDisposable
 
 	public void Dispose()
 	{
+		Screen.width = 740;
+		Screen.height = 430;
 		service.Stop();
 	}
 }

@@ -41,17 +41,19 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void planet_loads_the_game_data_and_launch_from_the_second_visit_loads_space()
+	public void planet_loads_the_game_data_tells_the_server_its_sector_and_launch_loads_space()
 	{
 		using (Game game = new Game(1)) {
 			game.run("settle", "rpc SectorMSG 1,1,:" + users, "rpc SectorMSG " + prices);
+			Assert.Equal(new[] { "ToServerMSG(7,14,1)" }, game.sent);
 			Assert.Equal("1,1|2,3|0,0|Class 1|Type 3|Void Pirates|7,-20,5,4,1,1,8,9,0,0,0|1", string.Join("|", Game.pref_string(" SLOT_1"), Game.pref_string(" SLOT_2"), Game.pref_string(" SLOT_3"), Game.pref_string(" CLASS_1"), Game.pref_string(" TYPE_3"), Game.pref_string(" GUILD_2"), Game.pref_string(" SECTOR1_7"), Game.pref_int(" SECTOR")));
 			Assert.Equal("2,3,32000,2500,1800,600,5,10,20,26,4,3,220|3,Gun 3,9000,80,15,90,1500|1,Ext 1,3000,0", Game.pref_string("SHIP_2,3") + "|" + Game.pref_string("GUN_3") + "|" + Game.pref_string("EXT_1"));
 			Assert.Equal(users, Game.pref_string(" SECTORUSERS"));
 			Assert.Equal("10|61|200", Game.pref_string(" BUY_GOODS1") + "|" + Game.pref_string(" SELL_GOODS6") + "|" + Game.pref_string(" QUANTITY_GOODS2"));
-			Assert.False(game.shows("Launch"));
 			game.run("click Ship Yard", "settle", "click Back to entrance", "settle");
 			Assert.Equal("ToServerMSG(7,14,1)", game.sent.Last());
+			Host.load_level(1);
+			game.run("frames 1");
 			Assert.Equal(new[] { "Launch", "Ship Yard", "Stock Market", "Gen Irium Bar", "Your Home", "Information Center", "Leave The Reuinon" }, Host.screen.Where(c => c.kind == "button" && c.text != "").Select(c => c.text));
 			game.run("click Launch", "rpc ProtocolMSG 2,7");
 			Assert.Equal("ToServerMSG(7,2,1)", game.sent.Last());
@@ -60,10 +62,13 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void planet_leave_ends_the_run()
+	public void planet_leave_ends_the_run_even_when_the_selected_slot_is_no_number()
 	{
 		using (Game game = new Game(1)) {
-			game.run("settle", "click Leave The Reuinon");
+			game.run("settle");
+			PlayerPrefs.SetString(Host.appid + " SLOT_1", "Not found");
+			Host.load_level(1);
+			game.run("frames 1", "click Leave The Reuinon");
 			Assert.True(Host.quit);
 		}
 	}
@@ -93,7 +98,7 @@ public class ScreenTests
 			game.run("settle", "click 100 415", "click 500 415");
 			Assert.Equal(new[] { 83, 449 }, Host.screen.Where(c => c.text == "chat_bg").Select(c => (int)c.rect.x));
 			game.run("type 480 322 hi there", "key Return", "key Return", "rpc SectorChatMSG 5,2,other");
-			Assert.Equal(new[] { "ToServerMSG(7,17,1,hi there)", "ToServerMSG(7,17,1,)" }, game.sent.Where(s => s.Contains(",17,")));
+			Assert.Equal(new[] { "ToServerMSG(7,17,1,hi there)" }, game.sent.Where(s => s.Contains(",17,")));
 			Assert.False(game.shows("other"));
 			Assert.Equal(new[] { "", "" }, Host.screen.Where(c => c.kind == "textfield").Select(c => c.text));
 			game.run("rpc SectorChatMSG 5,1,hello");
@@ -136,6 +141,12 @@ public class ScreenTests
 			Assert.Equal(new[] { "61 ", "271 edit" }, Host.screen.Where(c => c.kind == "button" && c.rect.x < 500).Select(c => c.rect.y + " " + c.text));
 			game.run("click edit", "settle");
 			Assert.Contains("Class 3 Type 3|50,000", column(310));
+			Screen.width = 1480;
+			Screen.height = 860;
+			Host.load_level(5);
+			game.run("frames 1", "click 500 130", "settle");
+			Assert.Equal(8, Host.level);
+			Assert.Equal(1, Game.pref_int(" TAB"));
 		}
 	}
 
@@ -155,6 +166,12 @@ public class ScreenTests
 			Assert.Equal("50,000|0|1200|Gun 3|1500|9000|80|15|90|0", column(170));
 			game.run("click Guns", "click Ext");
 			Assert.Equal("50,000|0|1200|Ext 1|0|3000|0", column(170));
+			Screen.width = 1480;
+			Screen.height = 860;
+			set(" TAB", 1);
+			Host.load_level(8);
+			game.run("frames 1");
+			Assert.Equal(new[] { 118f, 162f, 206f }, Host.screen.Where(c => c.text == "Your Money" || c.text == "Current Experience" || c.text == "Selected Ship").Select(c => c.rect.y));
 		}
 	}
 
@@ -177,9 +194,11 @@ public class ScreenTests
 	public void store_shows_the_market_buys_the_typed_amount_and_follows_server_answers()
 	{
 		using (Game game = new Game(1)) {
-			game.run("settle", "rpc SectorMSG " + prices);
+			game.run("settle");
 			set(" GOODS1", 10);
 			game.run("click Stock Market", "settle");
+			Assert.True(game.shows("Back to entrance"));
+			game.run("rpc SectorMSG " + prices);
 			Assert.Equal("10|40|20|50|30|60", column(205));
 			Assert.Equal("11|41|21|51|31|61", column(244));
 			Assert.Equal("100|400|200|500|300|1,600", column(147));

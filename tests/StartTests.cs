@@ -4,11 +4,11 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void hangar_draws_its_repair_panel_then_its_background_over_it()
+	public void hangar_draws_its_background_then_its_repair_panel_over_it()
 	{
 		using (Game game = new Game(7)) {
 			game.run("frames 1");
-			Assert.Equal(new[] { "repair_bg_img", "back_img" }, EngineStandIn.Host.screen.ConvertAll(c => c.text).ToArray());
+			Assert.Equal(new[] { "back_img", "repair_bg_img" }, EngineStandIn.Host.screen.ConvertAll(c => c.text).ToArray());
 		}
 	}
 

@@ -32,6 +32,15 @@ namespace EngineStandIn
 		public MonoBehaviour owner;
 		public IEnumerator body;
 		public object waiting;
+		public Coroutine coroutine = new Coroutine();
+
+		/// <summary>True when what it yielded (nothing, a frame, a done request or coroutine) lets it go on.</summary>
+		public bool ready()
+		{
+			WWW www = waiting as WWW;
+			Coroutine inner = waiting as Coroutine;
+			return (www == null || www.isDone) && (inner == null || inner.done);
+		}
 	}
 
 	public static class Host
@@ -133,7 +142,7 @@ namespace EngineStandIn
 			}
 			foreach (Routine routine in routines.ToList()) {
 				WWW www = routine.waiting as WWW;
-				if (www == null || www.isDone) {
+				if (routine.ready()) {
 					if (www != null) {
 						log.WriteLine(www);
 					}
@@ -238,11 +247,13 @@ namespace EngineStandIn
 				List<Task> waiting = new List<Task>();
 				foreach (Routine routine in routines) {
 					WWW www = routine.waiting as WWW;
-					if (www == null || www.isDone) {
+					if (routine.ready()) {
 						waiting = null;
 						break;
 					}
-					waiting.Add(www.task);
+					if (www != null) {
+						waiting.Add(www.task);
+					}
 				}
 				if (waiting != null && waiting.Count > 0) {
 					Task.WaitAny(waiting.ToArray(), 10000);
@@ -285,13 +296,14 @@ namespace EngineStandIn
 			}
 		}
 
-		internal static void start_coroutine(MonoBehaviour owner, IEnumerator body)
+		internal static Coroutine start_coroutine(MonoBehaviour owner, IEnumerator body)
 		{
 			Routine routine = new Routine();
 			routine.owner = owner;
 			routine.body = body;
 			routines.Add(routine);
 			step(routine);
+			return routine.coroutine;
 		}
 
 		static void step(Routine routine)
@@ -308,6 +320,7 @@ namespace EngineStandIn
 				routine.waiting = routine.body.Current;
 			} else {
 				routines.Remove(routine);
+				routine.coroutine.done = true;
 			}
 		}
 

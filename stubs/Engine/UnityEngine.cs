@@ -42,16 +42,17 @@ namespace UnityEngine
 	{
 	}
 
+	/// <summary>A started coroutine; a coroutine that yields it resumes once it has ended.</summary>
 	public class Coroutine
 	{
+		internal bool done;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Host.start_coroutine(this, routine);
-			return new Coroutine();
+			return Host.start_coroutine(this, routine);
 		}
 
 		public static void print(object message)
@@ -310,8 +311,13 @@ namespace UnityEngine
 
 		public static string GetString(string key)
 		{
+			return GetString(key, string.Empty);
+		}
+
+		public static string GetString(string key, string defaultValue)
+		{
 			string value;
-			return strings.TryGetValue(key, out value) ? value : string.Empty;
+			return strings.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
 		public static void SetInt(string key, int value)
