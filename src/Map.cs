@@ -244,9 +244,9 @@ public class Map : uLink.MonoBehaviour {
 			Application.LoadLevel(3);
 		}
 		
-		// Line breaks are removed and input is capped at 20 characters, because the name is sent
-		// inside a comma-separated message.
-		scan_name=GUI.TextField(new Rect(539*x_conv, 59*y_conv, 170*x_conv, 24*y_conv), string.Empty + scan_name.Replace("\n",string.Empty).Replace("\r", string.Empty),20,myTextFieldStyle); 
+		// Line breaks and commas are removed and input is capped at 20 characters, because the name
+		// is sent inside a comma-separated message.
+		scan_name=GUI.TextField(new Rect(539*x_conv, 59*y_conv, 170*x_conv, 24*y_conv), string.Empty + scan_name.Replace("\n",string.Empty).Replace("\r", string.Empty).Replace(",", string.Empty),20,myTextFieldStyle); 
 
 		if(GUI.Button(new Rect(539*x_conv, 83*y_conv, 170*x_conv, 24*y_conv), "Scan",myButtonStyle)) {
 			networkView.RPC("ToServerMSG", uLink.RPCMode.Server, string.Empty + client_id + ",11," + scan_name);

@@ -351,12 +351,12 @@ public class Space : uLink.MonoBehaviour {
 				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + p, 1, 60 * h - p * 2), select_red_text, ScaleMode.StretchToFill, true, 1.33f);
 				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + p, 71 * w - p * 2, 1), select_red_text, ScaleMode.StretchToFill, true, 1.33f);
 				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + 71 * w - p, d + 60 * h * sel_y + p, 1, 60 * h - p * 2), select_red_text, ScaleMode.StretchToFill, true, 1.33f);
-				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + (60 * w - 2) - p, 71 * w - p * 2, 1), select_red_text, ScaleMode.StretchToFill, true, 1.33f);
+				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + (60 * h - 2) - p, 71 * w - p * 2, 1), select_red_text, ScaleMode.StretchToFill, true, 1.33f);
 			}else{
 				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + p, 1, 60 * h - p * 2), select_text, ScaleMode.StretchToFill, true, 1.33f);
 				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + p, 71 * w - p * 2, 1), select_text, ScaleMode.StretchToFill, true, 1.33f);
 				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + 71 * w - p, d + 60 * h * sel_y + p, 1, 60 * h - p * 2), select_text, ScaleMode.StretchToFill, true, 1.33f);
-				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + (60 * w - 2) - p, 71 * w - p * 2, 1), select_text, ScaleMode.StretchToFill, true, 1.33f);
+				GUI.DrawTexture (new Rect (s + 71 * w * sel_x + p, d + 60 * h * sel_y + (60 * h - 2) - p, 71 * w - p * 2, 1), select_text, ScaleMode.StretchToFill, true, 1.33f);
 			}
 
 			if(user[selected].engage == 1){engage=1;}else{engage=0;}
@@ -735,8 +735,8 @@ public class Space : uLink.MonoBehaviour {
 			GUI.DrawTexture (new Rect (414 * w, 277 * h, hull_enemy_fill * w, 4 * h), enemy_hull_color, ScaleMode.StretchToFill, true, 1.33f);
 		}
 		
-		// KeyCode.Return
-		if (e.keyCode == KeyCode.Return && press){
+		// KeyCode.Return, while a goods field (g1 to g6) has the focus
+		if (e.keyCode == KeyCode.Return && press && GUI.GetNameOfFocusedControl() != ""){
 			print ("press");
 			cargo = PlayerPrefs.GetInt (appid+" GOODS1")+
 				PlayerPrefs.GetInt (appid+" GOODS2")+
@@ -950,6 +950,7 @@ public class Space : uLink.MonoBehaviour {
 								engage=0;
 								temp_str = PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT")).Split(char.Parse(","));
 								ship_static = Resources.Load("static/"+temp_str[0]+"_"+temp_str[1]) as Texture2D;
+								ship_name = PlayerPrefs.GetString(appid+" CLASS_"+temp_str[0])+" "+PlayerPrefs.GetString(appid+" TYPE_"+temp_str[1]);
 			
 								user_name = PlayerPrefs.GetString(appid+" USERNAME");
 								guild_name = PlayerPrefs.GetString(appid+" GUILDNAME");
@@ -1145,7 +1146,7 @@ public class Space : uLink.MonoBehaviour {
 		} else {
 			PlayerPrefs.SetInt(appid+" LASTPLANET",int.Parse(webRequest.text));
 			if(PlayerPrefs.GetInt(appid+" LASTPLANET")>0){
-				StartCoroutine(get_planet_info(PlayerPrefs.GetInt(appid+" LASTPLANET")));
+				yield return StartCoroutine(get_planet_info(PlayerPrefs.GetInt(appid+" LASTPLANET")));
 			}else{
 				is_gate=-1;
 			}
@@ -1158,7 +1159,7 @@ public class Space : uLink.MonoBehaviour {
 				SpriteRenderer renderer = planet_sprite.AddComponent<SpriteRenderer>();
 				Animator animate = planet_sprite.AddComponent<Animator>();
 				animate.runtimeAnimatorController = Resources.Load("Planet Space/"+PlayerPrefs.GetInt (appid.ToString()+" LASTPLANET")+"/image1_0",typeof (RuntimeAnimatorController)) as RuntimeAnimatorController;
-				renderer.sprite = Resources.Load("Planet Space/"+last_planet+"/image1",typeof(Sprite)) as Sprite;
+				renderer.sprite = Resources.Load("Planet Space/"+PlayerPrefs.GetInt (appid.ToString()+" LASTPLANET")+"/image1",typeof(Sprite)) as Sprite;
 				renderer.sortingOrder =1;
 				planet_sprite.transform.localScale = new Vector3(2*1,2*1,1);
 				planet_sprite.transform.localPosition = new Vector3(-7.08f,3.63f,0);
@@ -1283,6 +1284,7 @@ public class Space : uLink.MonoBehaviour {
 					}else{
 						temp_str = PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT")).Split(char.Parse(","));
 						ship_static = Resources.Load("static/"+temp_str[0]+"_"+temp_str[1]) as Texture2D;
+						ship_name = PlayerPrefs.GetString(appid+" CLASS_"+temp_str[0])+" "+PlayerPrefs.GetString(appid+" TYPE_"+temp_str[1]);
 						
 						user_name = PlayerPrefs.GetString(appid+" USERNAME");
 						guild_name = PlayerPrefs.GetString(appid+" GUILDNAME");
@@ -1296,6 +1298,7 @@ public class Space : uLink.MonoBehaviour {
 						PlayerPrefs.SetInt(appid+" EXP",int.Parse(temp_str[3]));
 						temp_str = PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT")).Split(char.Parse(","));
 						ship_static = Resources.Load("static/"+temp_str[0]+"_"+temp_str[1]) as Texture2D;
+						ship_name = PlayerPrefs.GetString(appid+" CLASS_"+temp_str[0])+" "+PlayerPrefs.GetString(appid+" TYPE_"+temp_str[1]);
 						
 						user_name = PlayerPrefs.GetString(appid+" USERNAME");
 						guild_name = PlayerPrefs.GetString(appid+" GUILDNAME");

@@ -21,11 +21,11 @@ public class SpaceTests
 		return message.Split(':')[0] + ":" + string.Join(",", ids);
 	}
 
-	/// <summary>Planet with b1, u2, b2 and the player in sector 1, a visit to the Ship Yard so Launch shows, then space.</summary>
+	/// <summary>Planet with b1, u2, b2 and the player in sector 1, then space.</summary>
 	static Game space()
 	{
 		Game game = new Game(1);
-		game.run("settle", "rpc SectorMSG " + pad("1,1,:b1,u2,b2,u1"), "click Ship Yard", "settle", "click Back to entrance", "settle", "click Launch", "rpc ProtocolMSG 2,7", "settle");
+		game.run("settle", "rpc SectorMSG " + pad("1,1,:b1,u2,b2,u1"), "click Launch", "rpc ProtocolMSG 2,7", "settle");
 		return game;
 	}
 
@@ -122,6 +122,7 @@ public class SpaceTests
 			game.run("rpc ProtocolMSG 15,7,b1,1500");
 			Assert.True(game.shows("Engage"));
 			Assert.Equal(1500, Game.pref_int(" EXP"));
+			Assert.Equal(new[] { "pilot", "Star Traders", "1500", "Class 1 Type 1", "900/900", "50000" }, panel());
 		}
 	}
 
@@ -159,7 +160,8 @@ public class SpaceTests
 	public void goods_panel_shows_the_goods_and_sends_the_typed_amount()
 	{
 		using (Game game = space()) {
-			game.run("rpc SectorMSG 3,1,10,0,7,0,0,3", GOODS, "frames 1");
+			game.run("rpc SectorMSG 3,1,10,0,7,0,0,3", GOODS, "frames 1", "key Return");
+			Assert.DoesNotContain("Exception", game.log.ToString());
 			Assert.True(game.shows("Cancel"));
 			Assert.Equal(new[] { "10", "0", "7", "0", "0", "3" }, goods());
 			int before = game.sent.Count;
@@ -204,6 +206,7 @@ public class SpaceTests
 		using (Game game = space()) {
 			to_gate(game);
 			Assert.Equal(6, Game.pref_int(" SECTOR"));
+			Assert.Equal(new[] { "sprite New Game Object \"Planet Space/4/image1\" at (1.14,2.63,0)" }, Host.sprites().Where(l => l.Contains("Planet Space")));
 			int before = game.sent.Count, log = game.log.ToString().Length;
 			game.run(pod(15));
 			Assert.Equal(new[] { "ToServerMSG(7,6,6)", "ToServerMSG(7,5,7)" }, game.sent.Skip(before));
