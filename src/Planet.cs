@@ -130,7 +130,7 @@ public class Planet : uLink.MonoBehaviour {
 		// Only the first character of the selected slot's text is kept, and only when it is a digit.
 		// Launch is shown only when it is above 0. get_user_ship_id_info sets it again when the
 		// selected slot answers.
-		tmp_pl_str = slot.Length > 0 && char.IsDigit(slot[0]) ? slot[0].ToString() : string.Empty;
+		tmp_pl_str = slot_digit(slot);
 		
 		
 		
@@ -259,6 +259,13 @@ public class Planet : uLink.MonoBehaviour {
 	}
 	
 	/// <summary>
+	/// The first character of a slot's text when it is a digit, else empty.
+	/// </summary>
+	private string slot_digit(string slot) {
+		return slot.Length > 0 && char.IsDigit(slot[0]) ? slot[0].ToString() : string.Empty;
+	}
+	
+	/// <summary>
 	/// The raw response is stored under SLOT_&lt;id&gt;. On error the previous value stays and
 	/// LOADHANGER is cleared, so the next visit asks again.
 	/// </summary>
@@ -276,7 +283,7 @@ public class Planet : uLink.MonoBehaviour {
         } else {
 			PlayerPrefs.SetString(appid + " SLOT_" + id, webRequest.text);
 			if(id == PlayerPrefs.GetInt(appid + " SHIPSELECT")){
-				tmp_pl_str = webRequest.text.Length > 0 && char.IsDigit(webRequest.text[0]) ? webRequest.text[0].ToString() : string.Empty;
+				tmp_pl_str = slot_digit(webRequest.text);
 			}
 		}
     }
