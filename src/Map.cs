@@ -207,10 +207,10 @@ public class Map : uLink.MonoBehaviour {
 					PlayerPrefs.SetInt(appid + " SECTOR",j);
 					// Resets the sector user list to 39 entries of -1 and clears the per-slot
 					// random values before loading the new level.
-					PlayerPrefs.SetString(appid.ToString() + " SECTORUSERS", ":-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1");
-					PlayerPrefs.SetFloat(appid.ToString() + " JUMP", 0);		
+					PlayerPrefs.SetString(appid + " SECTORUSERS", ":-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1");
+					PlayerPrefs.SetFloat(appid + " JUMP", 0);		
 					for(int h=0;h<39;h++) {
-						PlayerPrefs.SetFloat(appid.ToString() + " RANDOM_" + h, -1);
+						PlayerPrefs.SetFloat(appid + " RANDOM_" + h, -1);
 					}
 					networkView.RPC("ToServerMSG", uLink.RPCMode.Server, string.Empty + client_id + ",5," + PlayerPrefs.GetInt(appid + " SECTOR"));				
 					Application.LoadLevel(3);				
@@ -335,7 +335,7 @@ public class Map : uLink.MonoBehaviour {
 			case 1:
 				// Everything after the first ':' is stored. A message without ':' throws.
 				temp_str2=msg.Split(char.Parse(":"));	
-				PlayerPrefs.SetString(appid.ToString() + " SECTORUSERS", temp_str2[1]);			
+				PlayerPrefs.SetString(appid + " SECTORUSERS", temp_str2[1]);			
 				break;
 			default:
 				break;	

@@ -89,19 +89,19 @@ public class Shop : MonoBehaviour
 		shop_edit_ship = Resources.Load("Shop/ships/"+select_str[0]+"_"+select_str[1], typeof(Texture2D)) as Texture2D;
 		// This starts on class 1, type 1 to match sc and st being 0 until a combo choice changes
 		// them.
-		ship_str = (PlayerPrefs.GetString(appid + "SHIP_"+ 1 +","+1)).ToString ().Split(char.Parse (","));		
-		ship_sel_str = (PlayerPrefs.GetString(appid + "SHIP_"+ select_str[0] +","+select_str[1])).ToString().Split(char.Parse (","));		
+		ship_str = PlayerPrefs.GetString(appid + "SHIP_"+ 1 +","+1).Split(char.Parse (","));		
+		ship_sel_str = PlayerPrefs.GetString(appid + "SHIP_"+ select_str[0] +","+select_str[1]).Split(char.Parse (","));		
 		edit_ship_str = (PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT"))).Split(char.Parse(","));		
 		buy_ship_str = (PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT"))).Split(char.Parse(","));
 		
 		// Index 0 of gun_str and extension_str stays null. Every lookup must use 1 to 15.
 		for(int i = 1;i<16;i++)
 		{
-			gun_str[i] = (PlayerPrefs.GetString(appid + "GUN_"+ i)).ToString().Split(char.Parse (","));
+			gun_str[i] = PlayerPrefs.GetString(appid + "GUN_"+ i).Split(char.Parse (","));
 		}
 		for(int i = 1;i<16;i++)
 		{
-			extension_str[i] = (PlayerPrefs.GetString(appid + "EXT_"+ i)).ToString ().Split(char.Parse (","));
+			extension_str[i] = PlayerPrefs.GetString(appid + "EXT_"+ i).Split(char.Parse (","));
 		}
 
 			
@@ -207,7 +207,7 @@ public class Shop : MonoBehaviour
 							// Class and type indices are 0-based and the keys are 1-based. Class
 							// index 2 with type index 0 reads "SHIP_3,1" and loads texture
 							// "Shop/ships/3_1".
-							ship_str = (PlayerPrefs.GetString(appid + "SHIP_"+ (sc+1) +","+(st+1))).ToString().Split(char.Parse (","));
+							ship_str = PlayerPrefs.GetString(appid + "SHIP_"+ (sc+1) +","+(st+1)).Split(char.Parse (","));
 							shop_ship = Resources.Load("Shop/ships/"+(sc+1)+"_"+(st+1), typeof(Texture2D)) as Texture2D;
 							editing1 = false;
 						}
@@ -225,7 +225,7 @@ public class Shop : MonoBehaviour
 						if (GUI.Button (new Rect (265*width,47+13*j*height,88,13), items2[j], myComboStyle2)) {
 							slectedItem2 = items2[j];
 							st = j;
-							ship_str = (PlayerPrefs.GetString(appid + "SHIP_"+ (sc+1) +","+(st+1))).ToString().Split(char.Parse (","));
+							ship_str = PlayerPrefs.GetString(appid + "SHIP_"+ (sc+1) +","+(st+1)).Split(char.Parse (","));
 							shop_ship = Resources.Load("Shop/ships/"+(sc+1)+"_"+(st+1), typeof(Texture2D)) as Texture2D;
 							editing2 = false;
 						}
@@ -469,7 +469,7 @@ public class Shop : MonoBehaviour
 						slectedItem3 = items3[i];
 						combo1 = i;
 						// This reload uses sc and st as they are before st is reassigned below.
-						ship_str = (PlayerPrefs.GetString(appid + "SHIP_"+ (sc+1) +","+(st+1))).ToString().Split(char.Parse (","));
+						ship_str = PlayerPrefs.GetString(appid + "SHIP_"+ (sc+1) +","+(st+1)).Split(char.Parse (","));
 						if(combo1 == 0)
 						{
 							// Going back to the ship view removes any gun or extension preview.

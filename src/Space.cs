@@ -208,14 +208,14 @@ public class Space : uLink.MonoBehaviour {
 		shield_color = MakeTex (2, 2, new Color (0.2941f, 0.3176f, 0.9804f, 1));
 		bg_color = MakeTex (2, 2, new Color (0.6706f, 0.6706f, 0.6706f, 1));
         enemy_hull_color = MakeTex(2, 2, new Color(1, 1, 0, 1));
-		jump_fill = PlayerPrefs.GetFloat (appid.ToString () + " JUMP");
+		jump_fill = PlayerPrefs.GetFloat (appid + " JUMP");
 		PlayerPrefs.SetInt(appid+" LASTPLANET", -1);
         StartCoroutine(update_sector(":-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1"
-                                     , PlayerPrefs.GetString(appid.ToString() + " SECTORUSERS")));
+                                     , PlayerPrefs.GetString(appid + " SECTORUSERS")));
 		StartCoroutine(get_sector_zone(PlayerPrefs.GetInt(appid+" SECTOR")));
-		client_id = PlayerPrefs.GetInt(appid.ToString());
+		client_id = PlayerPrefs.GetInt(appid);
 		
-		last_planet = PlayerPrefs.GetInt(appid.ToString () + " LASTPLANET");
+		last_planet = PlayerPrefs.GetInt(appid + " LASTPLANET");
 		myGUITexture =
 			Resources.Load("Planet Space/p" + last_planet, typeof(Texture2D)) as
 				Texture2D;
@@ -272,8 +272,8 @@ public class Space : uLink.MonoBehaviour {
         d = 16 * h;
         Button_Style (null);
         for (int n = 0; n < 40; n++) {
-				if ((user[n].id.ToCharArray () [0].ToString () == "u") ||
-					(user[n].id.ToCharArray () [0].ToString () == "b")) {
+				if ((user[n].id[0].ToString () == "u") ||
+					(user[n].id[0].ToString () == "b")) {
 					if (GUI.RepeatButton (new Rect (s + user [n].but_x, d + user [n].but_y, 70 * w, 59 * h), new GUIContent ("", "1")))
 						StartCoroutine (check_for_select (n));
 				}
@@ -288,10 +288,10 @@ public class Space : uLink.MonoBehaviour {
 				networkView.RPC ("ToServerMSG", uLink.RPCMode.Server, "" + client_id + ","+6+"," + PlayerPrefs.GetInt(appid+" SECTOR"));
 				StartCoroutine(get_sector_zone(is_gate));
 				PlayerPrefs.SetInt(appid+" SECTOR",is_gate);
-				PlayerPrefs.SetString(appid.ToString()+" SECTORUSERS",":-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1");
-				PlayerPrefs.SetFloat(appid.ToString()+" JUMP",0);
+				PlayerPrefs.SetString(appid+" SECTORUSERS",":-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1");
+				PlayerPrefs.SetFloat(appid+" JUMP",0);
 				for (int n=0;n<39;n++){
-					PlayerPrefs.SetFloat(appid.ToString()+" RANDOM_"+n,-1);
+					PlayerPrefs.SetFloat(appid+" RANDOM_"+n,-1);
 				}
 				networkView.RPC ("ToServerMSG", uLink.RPCMode.Server, "" + client_id + ","+5+"," + is_gate);
 				Application.LoadLevel(3);
@@ -322,7 +322,7 @@ public class Space : uLink.MonoBehaviour {
 				unsel_x = (n-30);
 				unsel_y = 3;
 			}
-			if (user[n].id.ToCharArray () [0].ToString () == "u" || user[n].id.ToCharArray () [0].ToString () == "b") {
+			if (user[n].id[0].ToString () == "u" || user[n].id[0].ToString () == "b") {
 				if(shipimg[n] != null){
 					GUI.DrawTexture (new Rect (6+s + 71 * w * unsel_x , 10+d + 60 * h * unsel_y, 60*w , 50*h), shipimg [n], ScaleMode.StretchToFill, true, 1.33f);
 				}
@@ -482,7 +482,7 @@ public class Space : uLink.MonoBehaviour {
 		GUI.Label(new Rect(592 *w,280*h, 400, 22), user_name);
 		GUI.Label(new Rect(592 *w,293*h, 400, 22), guild_name);
 		GUI.Label(new Rect(592 *w,306*h, 400, 22), exp_name);
-		GUI.Label(new Rect(592 *w,319*h, 400, 22), ""+ship_name);
+		GUI.Label(new Rect(592 *w,319*h, 400, 22), ship_name);
 		GUI.Label(new Rect(592 *w,332*h, 400, 22), hull_name);
 		GUI.Label(new Rect(592 *w,345*h, 400, 22), money_name);
 		if(GUI.Button(new Rect(239 * w, 373 * h, 84 * w, 23 * h), new GUIContent("", "1"))){
@@ -826,7 +826,7 @@ public class Space : uLink.MonoBehaviour {
 			jump_fill = 26 * (Time.realtimeSinceStartup - the_time);
 			if (jump_fill >= 96) {
 				jump_fill = 96;
-				PlayerPrefs.SetFloat (appid.ToString () + " JUMP", jump_fill);
+				PlayerPrefs.SetFloat (appid + " JUMP", jump_fill);
 			}
 		}
 		if (jump_fill > 0 && jump_fill < 12) {jump_math = 0;}
@@ -838,7 +838,7 @@ public class Space : uLink.MonoBehaviour {
 		if (jump_fill > 72 && jump_fill < 84) {jump_math = 6;}
 		if (jump_fill > 84 && jump_fill < 96) {jump_math = 7;}
 		if (jump_fill == 96) {jump_math = 8;}
-		hull_fill = (int)((96.0f*(1.0f*(PlayerPrefs.GetInt(appid+" HULL"))/2700.0f)));
+		hull_fill = (int)(96.0f*(PlayerPrefs.GetInt(appid+" HULL")/2700.0f));
     }
 
     void draw_gun(float x, float y, float enemy_x, float enemy_y, int side) {
@@ -900,13 +900,13 @@ public class Space : uLink.MonoBehaviour {
 		for (int n = 0; n <39; n++) {
 
 			if(temp_str_old[n] != temp_str_new[n]){
-				if(temp_str_new[n].ToString()[0] == Char.Parse("b")){
-                    rand = (int)PlayerPrefs.GetFloat(appid.ToString()+" RANDOM_"+n);
+				if(temp_str_new[n][0] == Char.Parse("b")){
+                    rand = (int)PlayerPrefs.GetFloat(appid+" RANDOM_"+n);
                     if (rand == -1) {
 
                         while (!found) {
                             rand = (int)UnityEngine.Random.Range(0f, 39f);
-                            PlayerPrefs.SetFloat(appid.ToString() + " RANDOM_" + n, rand);
+                            PlayerPrefs.SetFloat(appid + " RANDOM_" + n, rand);
                             if (user[rand].id == "-1") {
                                 found = true;
                             }
@@ -914,18 +914,18 @@ public class Space : uLink.MonoBehaviour {
                     }
                     
 					user[rand].id = temp_str_new[n];
-					string[] temp = temp_str_new[n].ToString().Split(Char.Parse("b"));
+					string[] temp = temp_str_new[n].Split(Char.Parse("b"));
 					StartCoroutine(get_bot_info(int.Parse(temp[1]),rand));
 					found = false;
 				}
-				if(temp_str_new[n].ToString()[0] == Char.Parse("u")){ 
-					if(temp_str_new[n].ToString().Split(Char.Parse("u"))[1] != PlayerPrefs.GetInt(appid+" ID").ToString()){
-                        rand = (int)PlayerPrefs.GetFloat(appid.ToString() + " RANDOM_" + n);
+				if(temp_str_new[n][0] == Char.Parse("u")){ 
+					if(temp_str_new[n].Split(Char.Parse("u"))[1] != PlayerPrefs.GetInt(appid+" ID").ToString()){
+                        rand = (int)PlayerPrefs.GetFloat(appid + " RANDOM_" + n);
                         if (rand == -1) {
 
                             while (!found) {
                                 rand = (int)UnityEngine.Random.Range(0f, 39f);
-                                PlayerPrefs.SetFloat(appid.ToString() + " RANDOM_" + n, rand);
+                                PlayerPrefs.SetFloat(appid + " RANDOM_" + n, rand);
                                 if (user[rand].id == "-1") {
                                     found = true;
                                 }
@@ -934,7 +934,7 @@ public class Space : uLink.MonoBehaviour {
                         
 						user[rand].id = temp_str_new[n];
 						print("User ID "+user[rand].id);
-						string[] temp = temp_str_new[n].ToString().Split(Char.Parse("u"));
+						string[] temp = temp_str_new[n].Split(Char.Parse("u"));
 						StartCoroutine(get_enemy_info(int.Parse(temp[1]),rand));
 						found = false;
 					}
@@ -962,7 +962,7 @@ public class Space : uLink.MonoBehaviour {
 							if(selected>-1 && user[selected].id == temp_str_old[n]){
 								selected=-1;
 							}
-                            PlayerPrefs.SetFloat(appid.ToString() + " RANDOM_" + n, -1);
+                            PlayerPrefs.SetFloat(appid + " RANDOM_" + n, -1);
 							user[i].id = "-1";
 						}
 					}
@@ -970,7 +970,7 @@ public class Space : uLink.MonoBehaviour {
 			}
 		}
         
-		PlayerPrefs.SetString(appid.ToString () + " SECTORUSERS", new_str);
+		PlayerPrefs.SetString(appid + " SECTORUSERS", new_str);
         yield return null;
     }
 
@@ -1028,14 +1028,14 @@ public class Space : uLink.MonoBehaviour {
 		}
 	}
 	IEnumerator check_for_select(int sel) {
-		string[] sector_str = PlayerPrefs.GetString (appid.ToString()+" SECTORUSERS").Split (char.Parse (","));
+		string[] sector_str = PlayerPrefs.GetString (appid+" SECTORUSERS").Split (char.Parse (","));
 		if (at_planet == 1 && sel ==0) {
 			if(!planet_press){
 					networkView.RPC ("ToServerMSG", uLink.RPCMode.Server, "" + client_id + ","+3+"," +PlayerPrefs.GetInt(appid+" SECTOR"));	
 					planet_press = true;
 			}
 		}else{
-			if (user[sel].id.ToCharArray () [0].ToString () == "u") {
+			if (user[sel].id[0].ToString () == "u") {
 				selected = sel;
 				temp_str = PlayerPrefs.GetString (appid + " USERID_USERNAME" + user[sel].id.Split (char.Parse ("u"))[1]).Split (char.Parse (","));
 				print (user[sel].id);
@@ -1045,7 +1045,7 @@ public class Space : uLink.MonoBehaviour {
 					}
 				}
 			}
-			if (user[sel].id.ToCharArray () [0].ToString () == "b") {
+			if (user[sel].id[0].ToString () == "b") {
 				selected = sel;
 				temp_str = PlayerPrefs.GetString (appid + " USERID_USERNAME" + user[sel].id.Split (char.Parse ("b"))[1]).Split (char.Parse (","));
 				for (int n = 0; n < 39; n++) {
@@ -1090,7 +1090,7 @@ public class Space : uLink.MonoBehaviour {
 			string[] temp_str = webRequest.text.Split(char.Parse(","));
 			ship_static = Resources.Load("static/"+temp_str[3]+"_"+temp_str[4]) as Texture2D;
 			ship_name = PlayerPrefs.GetString(appid+" CLASS_"+temp_str[3])+" "+PlayerPrefs.GetString(appid+" TYPE_"+temp_str[4]);
-			guild_name = PlayerPrefs.GetString(appid.ToString()+" GUILD_"+temp_str[2]);
+			guild_name = PlayerPrefs.GetString(appid+" GUILD_"+temp_str[2]);
 			user_name = temp_str[1];
 			exp_name = "???";
 			hull_name = "???";
@@ -1158,8 +1158,8 @@ public class Space : uLink.MonoBehaviour {
 				GameObject planet_sprite = new GameObject();
 				SpriteRenderer renderer = planet_sprite.AddComponent<SpriteRenderer>();
 				Animator animate = planet_sprite.AddComponent<Animator>();
-				animate.runtimeAnimatorController = Resources.Load("Planet Space/"+PlayerPrefs.GetInt (appid.ToString()+" LASTPLANET")+"/image1_0",typeof (RuntimeAnimatorController)) as RuntimeAnimatorController;
-				renderer.sprite = Resources.Load("Planet Space/"+PlayerPrefs.GetInt (appid.ToString()+" LASTPLANET")+"/image1",typeof(Sprite)) as Sprite;
+				animate.runtimeAnimatorController = Resources.Load("Planet Space/"+PlayerPrefs.GetInt (appid+" LASTPLANET")+"/image1_0",typeof (RuntimeAnimatorController)) as RuntimeAnimatorController;
+				renderer.sprite = Resources.Load("Planet Space/"+PlayerPrefs.GetInt (appid+" LASTPLANET")+"/image1",typeof(Sprite)) as Sprite;
 				renderer.sortingOrder =1;
 				planet_sprite.transform.localScale = new Vector3(2*1,2*1,1);
 				planet_sprite.transform.localPosition = new Vector3(-7.08f,3.63f,0);
@@ -1266,7 +1266,7 @@ public class Space : uLink.MonoBehaviour {
 				case 5:
 				break;
 				case 13:
-                    string[] sector_users = PlayerPrefs.GetString(appid.ToString() + " SECTORUSERS").Split(char.Parse(","));
+                    string[] sector_users = PlayerPrefs.GetString(appid + " SECTORUSERS").Split(char.Parse(","));
                     for(int n=0;n<39;n++){
 						if(user[n].id == temp_str[2]){
 							StartCoroutine(user_engage(n));
@@ -1275,7 +1275,7 @@ public class Space : uLink.MonoBehaviour {
 				break;
                 case 14:
                     print(temp_str[2] + " " + temp_str[3]);
-					hull_enemy_fill=(int)(123.0f * (1.0f * int.Parse(temp_str[2])) /(1.0f * int.Parse(temp_str[3])));
+					hull_enemy_fill=(int)(123.0f * int.Parse(temp_str[2]) / int.Parse(temp_str[3]));
 					if(engage==0){
 						hull_enemy_fill = 0;
 					}
@@ -1294,7 +1294,7 @@ public class Space : uLink.MonoBehaviour {
 					}
                     break;
 				case 15:
-					if(temp_str[2].ToCharArray()[0].ToString() == "b"){
+					if(temp_str[2][0].ToString() == "b"){
 						PlayerPrefs.SetInt(appid+" EXP",int.Parse(temp_str[3]));
 						temp_str = PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT")).Split(char.Parse(","));
 						ship_static = Resources.Load("static/"+temp_str[0]+"_"+temp_str[1]) as Texture2D;
@@ -1333,11 +1333,11 @@ public class Space : uLink.MonoBehaviour {
 			switch(ticket) {
 				case 1:
 					string[] temp = msg.Split (char.Parse (":"));
-					StartCoroutine(update_sector(PlayerPrefs.GetString (appid.ToString()+" SECTORUSERS"),temp[1]));
-					PlayerPrefs.SetString(appid.ToString()+" SECTORUSERS", temp[1]);
+					StartCoroutine(update_sector(PlayerPrefs.GetString (appid+" SECTORUSERS"),temp[1]));
+					PlayerPrefs.SetString(appid+" SECTORUSERS", temp[1]);
 				break;
 				case 2:
-					if(temp_str[2].ToCharArray()[0].ToString () =="b"){
+					if(temp_str[2][0].ToString () =="b"){
 						string[] temp2 = msg.Split (char.Parse (":"));
 						for(int s=0;s<39;s++){
 							if(user[s].id == temp_str[2]){

@@ -69,24 +69,24 @@ public class Store : uLink.MonoBehaviour {
 		ship4=string.Empty+PlayerPrefs.GetInt(appid+" GOODS4");
 	    ship5=string.Empty+PlayerPrefs.GetInt(appid+" GOODS5");
 	    ship6=string.Empty+PlayerPrefs.GetInt(appid+" GOODS6");
-		buy1=PlayerPrefs.GetString(appid.ToString()+" BUY_GOODS1");
-	    buy2=PlayerPrefs.GetString(appid.ToString()+" BUY_GOODS2");
-	    buy3=PlayerPrefs.GetString(appid.ToString()+" BUY_GOODS3");
-		buy4=PlayerPrefs.GetString(appid.ToString()+" BUY_GOODS4");
-	    buy5=PlayerPrefs.GetString(appid.ToString()+" BUY_GOODS5");
-	    buy6=PlayerPrefs.GetString(appid.ToString()+" BUY_GOODS6");
-		sell1=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS1");
-	    sell2=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS2");
-	    sell3=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS3");
-		sell4=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS4");
-	    sell5=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS5");
-	    sell6=PlayerPrefs.GetString(appid.ToString()+" SELL_GOODS6");
-		quantity1=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS1", "0");
-		quantity2=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS2", "0");
-		quantity3=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS3", "0");
-		quantity4=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS4", "0");
-		quantity5=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS5", "0");
-		quantity6=PlayerPrefs.GetString(appid.ToString()+" QUANTITY_GOODS6", "0");
+		buy1=PlayerPrefs.GetString(appid+" BUY_GOODS1");
+	    buy2=PlayerPrefs.GetString(appid+" BUY_GOODS2");
+	    buy3=PlayerPrefs.GetString(appid+" BUY_GOODS3");
+		buy4=PlayerPrefs.GetString(appid+" BUY_GOODS4");
+	    buy5=PlayerPrefs.GetString(appid+" BUY_GOODS5");
+	    buy6=PlayerPrefs.GetString(appid+" BUY_GOODS6");
+		sell1=PlayerPrefs.GetString(appid+" SELL_GOODS1");
+	    sell2=PlayerPrefs.GetString(appid+" SELL_GOODS2");
+	    sell3=PlayerPrefs.GetString(appid+" SELL_GOODS3");
+		sell4=PlayerPrefs.GetString(appid+" SELL_GOODS4");
+	    sell5=PlayerPrefs.GetString(appid+" SELL_GOODS5");
+	    sell6=PlayerPrefs.GetString(appid+" SELL_GOODS6");
+		quantity1=PlayerPrefs.GetString(appid+" QUANTITY_GOODS1", "0");
+		quantity2=PlayerPrefs.GetString(appid+" QUANTITY_GOODS2", "0");
+		quantity3=PlayerPrefs.GetString(appid+" QUANTITY_GOODS3", "0");
+		quantity4=PlayerPrefs.GetString(appid+" QUANTITY_GOODS4", "0");
+		quantity5=PlayerPrefs.GetString(appid+" QUANTITY_GOODS5", "0");
+		quantity6=PlayerPrefs.GetString(appid+" QUANTITY_GOODS6", "0");
 	}
 	
 	void OnGUI () {
