@@ -21,7 +21,6 @@ public class CreateChar : MonoBehaviour
 	
 	void OnGUI(){
 		
-		Event e = Event.current;
 		
 		float width;
 		float height;	

@@ -64,7 +64,6 @@ public class ShipYard : MonoBehaviour {
 		int i = 0;
 		bool kord = false;
 		float hh,ii;
-		Event e = Event.current;
 
 		// Layout is authored for a 740x430 reference; hh and ii scale x and y, e.g. on 1480x860
 		// both are 2.

@@ -114,7 +114,6 @@ public class Shop : MonoBehaviour
 		int j = 0;
 		float width;
 		float height;
-		Event e = Event.current;
 		// The layout is authored for a 740x430 reference. On a 1480x860 screen both factors are 2,
 		// so an x of 25 lands at 50 pixels.
 		width = Screen.width/740.0f;

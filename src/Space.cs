@@ -222,7 +222,6 @@ public class Space : uLink.MonoBehaviour {
 
 		jump_color = MakeTex (2, 2, new Color (255, 0, 0, 255));
 		hull_color = MakeTex (2, 2, new Color (255, 255, 0, 255));
-		string[] sectorusers = PlayerPrefs.GetString (appid+" SECTORUSERS").Split (char.Parse (","));
 		StartCoroutine(get_sector_planet(PlayerPrefs.GetInt(appid+" SECTOR")));
 		temp_str = PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT")).Split(char.Parse(","));
 		ship_static = Resources.Load("static/"+temp_str[0]+"_"+temp_str[1]) as Texture2D;
@@ -1028,7 +1027,6 @@ public class Space : uLink.MonoBehaviour {
 		}
 	}
 	IEnumerator check_for_select(int sel) {
-		string[] sector_str = PlayerPrefs.GetString (appid+" SECTORUSERS").Split (char.Parse (","));
 		if (at_planet == 1 && sel ==0) {
 			if(!planet_press){
 					networkView.RPC ("ToServerMSG", uLink.RPCMode.Server, "" + client_id + ","+3+"," +PlayerPrefs.GetInt(appid+" SECTOR"));	
@@ -1266,7 +1264,6 @@ public class Space : uLink.MonoBehaviour {
 				case 5:
 				break;
 				case 13:
-                    string[] sector_users = PlayerPrefs.GetString(appid + " SECTORUSERS").Split(char.Parse(","));
                     for(int n=0;n<39;n++){
 						if(user[n].id == temp_str[2]){
 							StartCoroutine(user_engage(n));
@@ -1338,7 +1335,6 @@ public class Space : uLink.MonoBehaviour {
 				break;
 				case 2:
 					if(temp_str[2][0].ToString () =="b"){
-						string[] temp2 = msg.Split (char.Parse (":"));
 						for(int s=0;s<39;s++){
 							if(user[s].id == temp_str[2]){
 								user[s].engage =-1;
