@@ -49,7 +49,7 @@ public class Map : uLink.MonoBehaviour {
 		db_url=PlayerPrefs.GetString(appid + " DB_URL");	
 		
 		// Starts at 1, so sector[0] stays null and any read of index 0 throws.
-		for(int n=1;n<300;n++) {
+		for(int n=1;n<sector.Length;n++) {
 			sector[n]=new sector_class();
 		}
 	
@@ -59,7 +59,7 @@ public class Map : uLink.MonoBehaviour {
 		// Reads stored sectors of the current zone from ZONESTART onward and stops at the first
 		// missing key, whose empty string makes data[0] empty. n ends up as the number of sectors
 		// read.
-		for(int i=start;i<300;i++) {
+		for(int i=start;i<sector.Length;i++) {
 			string[] data;
 
 			// Expected record: id,x,y,planet,safe_field,zone,con1..con5, eleven fields. A shorter
@@ -123,7 +123,7 @@ public class Map : uLink.MonoBehaviour {
 		}
 		
 		Color my_gray=new Color(68/100f,64/100f,42/100f);
-		Color my_white=new Color(1,1,1);
+		Color my_white=Color.white;
 		
 		// draw gray lines
 		for(int m=start;m<=n+start;m++) {

@@ -74,7 +74,7 @@ public class ShipYard : MonoBehaviour {
 		
 		GUI.DrawTexture(new Rect ( 25*hh, 24*ii, 358*hh, 29*ii), infobar, ScaleMode.StretchToFill, true, 1.33f);
 		
-		for(i=1; i<6; i++){
+		for(i=1; i<slot_str.Length; i++){
 			// Only the row step 64*(i-1) is scaled by ii; the base offset 61 stays in raw pixels.
 			GUI.DrawTexture(new Rect (25*hh, 61+64*(i-1)*ii, 316*hh, 63*ii), slot, ScaleMode.StretchToFill, true, 1.33f);
 			if(int.Parse(slot_str[i][0])>0){

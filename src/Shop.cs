@@ -95,11 +95,11 @@ public class Shop : MonoBehaviour
 		buy_ship_str = (PlayerPrefs.GetString(appid+" SLOT_"+PlayerPrefs.GetInt(appid+" SHIPSELECT"))).Split(char.Parse(","));
 		
 		// Index 0 of gun_str and extension_str stays null. Every lookup must use 1 to 15.
-		for(int i = 1;i<16;i++)
+		for(int i = 1;i<gun_str.Length;i++)
 		{
 			gun_str[i] = PlayerPrefs.GetString(appid + "GUN_"+ i).Split(char.Parse (","));
 		}
-		for(int i = 1;i<16;i++)
+		for(int i = 1;i<extension_str.Length;i++)
 		{
 			extension_str[i] = PlayerPrefs.GetString(appid + "EXT_"+ i).Split(char.Parse (","));
 		}

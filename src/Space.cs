@@ -167,7 +167,7 @@ public class Space : uLink.MonoBehaviour {
 	}
 	void Start () {
 		
-		for (int number=0;number<40;number++) {
+		for (int number=0;number<user.Length;number++) {
 			user[number]=new user_on_sector();
 		}
 		
@@ -841,8 +841,8 @@ public class Space : uLink.MonoBehaviour {
     }
 
     void draw_gun(float x, float y, float enemy_x, float enemy_y, int side) {
-		Color col = new Color(1, 0, 0);
-		Color col2 = new Color(1, 1, 1);
+		Color col = Color.red;
+		Color col2 = Color.white;
 
 		if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer) {
 			if (side == 1) {
