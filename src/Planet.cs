@@ -38,7 +38,7 @@ public class Planet : uLink.MonoBehaviour {
 	
 	private string hover = string.Empty;
 	
-	private string tmp_pl_str = string.Empty;
+	private string selected_class = string.Empty;
 	
 	private string db_url = "http://localhost/unitymysql/";
 	
@@ -130,7 +130,7 @@ public class Planet : uLink.MonoBehaviour {
 		// Only the first character of the selected slot's text is kept, and only when it is a digit.
 		// Launch is shown only when it is above 0. get_user_ship_id_info sets it again when the
 		// selected slot answers.
-		tmp_pl_str = slot_digit(slot);
+		selected_class = slot_digit(slot);
 		
 		
 		
@@ -165,8 +165,8 @@ public class Planet : uLink.MonoBehaviour {
 		GUI.skin.button.fontSize = (int)(wid * hgt * 12);
 		GUI.skin.button.fontStyle = FontStyle.Bold;
 		
-		// The Compare check keeps int.Parse off an empty slot; tmp_pl_str is empty or one digit.
-		if(string.Compare(tmp_pl_str, string.Empty) != 0 && int.Parse(tmp_pl_str) > 0){
+		// The Compare check keeps int.Parse off an empty slot; selected_class is empty or one digit.
+		if(string.Compare(selected_class, string.Empty) != 0 && int.Parse(selected_class) > 0){
 			planet_button++;	
 			if(GUI.Button(new Rect((528) * wid, (45 + planet_button) * hgt, 186, 28), new GUIContent("Launch", string.Empty + 0), myButtonStyle)){
 				// JUMP is cleared before asking the server. The scene only changes when
@@ -283,7 +283,7 @@ public class Planet : uLink.MonoBehaviour {
         } else {
 			PlayerPrefs.SetString(appid + " SLOT_" + id, webRequest.text);
 			if(id == PlayerPrefs.GetInt(appid + " SHIPSELECT")){
-				tmp_pl_str = slot_digit(webRequest.text);
+				selected_class = slot_digit(webRequest.text);
 			}
 		}
     }

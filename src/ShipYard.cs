@@ -62,54 +62,54 @@ public class ShipYard : MonoBehaviour {
 	void OnGUI () {
 		GUI.depth = 1;	
 		int i = 0;
-		bool kord = false;
-		float hh,ii;
+		bool buy_shown = false;
+		float width,height;
 
-		// Layout is authored for a 740x430 reference; hh and ii scale x and y, e.g. on 1480x860
-		// both are 2.
-		hh = (float)Screen.width/740; //16:9
-		ii = (float)Screen.height/430; //16:9
+		// Layout is authored for a 740x430 reference; width and height scale x and y, e.g. on
+		// 1480x860 both are 2.
+		width = (float)Screen.width/740; //16:9
+		height = (float)Screen.height/430; //16:9
 		GUI.skin.label.alignment = TextAnchor.UpperLeft;			
 		GUI.DrawTexture(new Rect (0, 0, Screen.width, Screen.height), aTexture, ScaleMode.StretchToFill, true, 1.33f);
 		
-		GUI.DrawTexture(new Rect ( 25*hh, 24*ii, 358*hh, 29*ii), infobar, ScaleMode.StretchToFill, true, 1.33f);
+		GUI.DrawTexture(new Rect ( 25*width, 24*height, 358*width, 29*height), infobar, ScaleMode.StretchToFill, true, 1.33f);
 		
 		for(i=1; i<slot_str.Length; i++){
-			// Only the row step 64*(i-1) is scaled by ii; the base offset 61 stays in raw pixels.
-			GUI.DrawTexture(new Rect (25*hh, 61+64*(i-1)*ii, 316*hh, 63*ii), slot, ScaleMode.StretchToFill, true, 1.33f);
+			// Only the row step 64*(i-1) is scaled by height; the base offset 61 stays in raw pixels.
+			GUI.DrawTexture(new Rect (25*width, 61+64*(i-1)*height, 316*width, 63*height), slot, ScaleMode.StretchToFill, true, 1.33f);
 			if(int.Parse(slot_str[i][0])>0){
-				GUI.DrawTexture(new Rect (29*hh, 67+64*(i-1)*ii, 60*hh, 50*ii), shipyard_ship[i], ScaleMode.StretchToFill, true, 1.33f);
-				GUI.Label (new Rect (89*hh, 82+64*(i-1)*ii, 800, 50), items1[int.Parse(slot_str[i][0])-1] + " " + items2[int.Parse(slot_str[i][1])-1]);
+				GUI.DrawTexture(new Rect (29*width, 67+64*(i-1)*height, 60*width, 50*height), shipyard_ship[i], ScaleMode.StretchToFill, true, 1.33f);
+				GUI.Label (new Rect (89*width, 82+64*(i-1)*height, 800, 50), items1[int.Parse(slot_str[i][0])-1] + " " + items2[int.Parse(slot_str[i][1])-1]);
 				if(PlayerPrefs.GetInt(appid + " SHIPSELECT") == i){
-					if (GUI.Button (new Rect (198*hh,  (79+64*(i-1))*ii, 64, 26), new GUIContent("edit", "" + 0), myButtonStyle2)) {		
+					if (GUI.Button (new Rect (198*width,  (79+64*(i-1))*height, 64, 26), new GUIContent("edit", "" + 0), myButtonStyle2)) {		
 						Application.LoadLevel(8);
 						PlayerPrefs.SetInt(appid + " TAB", 2);
 					}
 				}
 			}
 			else{
-				GUI.DrawTexture(new Rect (29*hh, 67+64*(i-1)*ii, 60*hh, 50*ii), empty, ScaleMode.StretchToFill, true, 1.33f);
-				// kord marks that the buy offer was already shown, so only the first empty slot
+				GUI.DrawTexture(new Rect (29*width, 67+64*(i-1)*height, 60*width, 50*height), empty, ScaleMode.StretchToFill, true, 1.33f);
+				// buy_shown marks that the buy offer was already shown, so only the first empty slot
 				// gets the buy button; later empties only show a label.
-				if(kord == false){
-					GUI.Label (new Rect (89*hh, 82+64*(i-1)*ii, 800, 50), "Buy new ship");
-					kord = true;
-					if(GUI.Button(new Rect(25*hh, 61+64*(i-1)*ii, 316*hh, 63*ii), new GUIContent("", "" + 0))){
+				if(buy_shown == false){
+					GUI.Label (new Rect (89*width, 82+64*(i-1)*height, 800, 50), "Buy new ship");
+					buy_shown = true;
+					if(GUI.Button(new Rect(25*width, 61+64*(i-1)*height, 316*width, 63*height), new GUIContent("", "" + 0))){
 						Application.LoadLevel(8);
 						PlayerPrefs.SetInt(appid + " TAB", 1);
 					}
 				}
 				else{
-					GUI.Label (new Rect (89*hh, 82+64*(i-1)*ii, 800, 50), "Empty slot");
+					GUI.Label (new Rect (89*width, 82+64*(i-1)*height, 800, 50), "Empty slot");
 				}
 			}
 		}
 		
 		GUI.color = Color.green;
-		GUI.Label (new Rect (32*hh, 28*ii, 800, 50), "Select ship for configuration!");
+		GUI.Label (new Rect (32*width, 28*height, 800, 50), "Select ship for configuration!");
 		GUI.color = Color.white;
 		
-		if (GUI.Button (new Rect (528*hh,  34*ii, 186, 28), new GUIContent("Back to entrance", "" + 0), myButtonStyle)) {			
+		if (GUI.Button (new Rect (528*width,  34*height, 186, 28), new GUIContent("Back to entrance", "" + 0), myButtonStyle)) {			
 			Application.LoadLevel(1);
 		}		
 		// After a click the tooltip is ignored for 20 GUI events, so the cursor keeps its previous
