@@ -1096,11 +1096,11 @@ public class Space : uLink.MonoBehaviour {
 		}
 	}
 	
-	IEnumerator add_to_sector(int user_on_sector, int id) {
+	IEnumerator add_to_sector(int pod, int id) {
 		string[] temp_str = PlayerPrefs.GetString(appid+" USERID_"+id).Split(char.Parse (","));
 		yield return temp_str;
-		user[user_on_sector].username = temp_str[0];
-		user[user_on_sector].guildname = temp_str[1];
+		user[pod].username = temp_str[0];
+		user[pod].guildname = temp_str[1];
 	}
 	
 	IEnumerator update_last_planet(string name,int id) {
@@ -1208,25 +1208,25 @@ public class Space : uLink.MonoBehaviour {
 
 	IEnumerator add_ship_img(int class_id,int type_id, int user_pod) {
 		int rand = (int)UnityEngine.Random.Range(1f, 5f);
-		GameObject asteriod_sprite = new GameObject();
-		SpriteRenderer renderer_explosion = asteriod_sprite.AddComponent<SpriteRenderer>();
-		asteriod_sprite.name = "User_"+user_pod;
-		renderer_explosion.sprite = Resources.Load("inSpace/"+class_id+"_"+type_id+"_"+rand,typeof(Sprite)) as Sprite;
-		renderer_explosion.sortingOrder =2;
-		asteriod_sprite.transform.localScale = new Vector3(2*1,2*1,1);
-		asteriod_sprite.transform.localPosition = new Vector3 ((user[user_pod].x*1.07f),(user[user_pod].y+0.30f)*0.98f,0);
+		GameObject ship_sprite = new GameObject();
+		SpriteRenderer renderer_ship = ship_sprite.AddComponent<SpriteRenderer>();
+		ship_sprite.name = "User_"+user_pod;
+		renderer_ship.sprite = Resources.Load("inSpace/"+class_id+"_"+type_id+"_"+rand,typeof(Sprite)) as Sprite;
+		renderer_ship.sortingOrder =2;
+		ship_sprite.transform.localScale = new Vector3(2*1,2*1,1);
+		ship_sprite.transform.localPosition = new Vector3 ((user[user_pod].x*1.07f),(user[user_pod].y+0.30f)*0.98f,0);
 		yield return 0;
 	}
 	IEnumerator add_asteroid_anime(int type_id, int user_pod) {
-		GameObject asteriod_sprite = new GameObject();
-		SpriteRenderer renderer_explosion = asteriod_sprite.AddComponent<SpriteRenderer>();
-		Animator animate_explosion = asteriod_sprite.AddComponent<Animator>();
-		asteriod_sprite.name = "Asteroid_"+user_pod;
-		animate_explosion.runtimeAnimatorController = Resources.Load("Asterid/"+type_id+"/image1_0",typeof (RuntimeAnimatorController)) as RuntimeAnimatorController;
-		renderer_explosion.sprite = Resources.Load("Asterid/"+type_id+"/image1",typeof(Sprite)) as Sprite;
-		renderer_explosion.sortingOrder =2;
-		asteriod_sprite.transform.localScale = new Vector3(2*1,2*1,1);
-		asteriod_sprite.transform.localPosition = new Vector3 ((user[user_pod].x*1.07f),(user[user_pod].y+0.30f)*0.98f,0);
+		GameObject asteroid_sprite = new GameObject();
+		SpriteRenderer renderer_asteroid = asteroid_sprite.AddComponent<SpriteRenderer>();
+		Animator animate_asteroid = asteroid_sprite.AddComponent<Animator>();
+		asteroid_sprite.name = "Asteroid_"+user_pod;
+		animate_asteroid.runtimeAnimatorController = Resources.Load("Asterid/"+type_id+"/image1_0",typeof (RuntimeAnimatorController)) as RuntimeAnimatorController;
+		renderer_asteroid.sprite = Resources.Load("Asterid/"+type_id+"/image1",typeof(Sprite)) as Sprite;
+		renderer_asteroid.sortingOrder =2;
+		asteroid_sprite.transform.localScale = new Vector3(2*1,2*1,1);
+		asteroid_sprite.transform.localPosition = new Vector3 ((user[user_pod].x*1.07f),(user[user_pod].y+0.30f)*0.98f,0);
 		yield return 0;
 	}
 

@@ -257,8 +257,8 @@ public class Store : uLink.MonoBehaviour {
 		string[] answ=msg.Split(char.Parse(","));
 		int order_id=int.Parse(answ[0]);
 		print("srv-rcv ::"+msg);
-		int recevier=int.Parse(answ[1]);
-		if(client_id==recevier){
+		int receiver=int.Parse(answ[1]);
+		if(client_id==receiver){
 			switch(order_id){
 				case 17 :
 					PlayerPrefs.SetInt(appid+" MONEY",int.Parse(answ[2]));
@@ -302,8 +302,8 @@ public class Store : uLink.MonoBehaviour {
 	void SectorMSG(string msg){
 		string[] answ=msg.Split(char.Parse(","));
 		int order_id=int.Parse(answ[0]);
-		int recevier=int.Parse(answ[1]);
-		if(PlayerPrefs.GetInt(appid+" SECTOR")==recevier){
+		int sector=int.Parse(answ[1]);
+		if(PlayerPrefs.GetInt(appid+" SECTOR")==sector){
 			switch(order_id){
 				case 1 :
 					break;
